@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class KeyScript : MonoBehaviour
+{
+    public Vector3 shift;
+
+    void Start()
+    {
+
+    }
+
+    void FixedUpdate()
+    {
+        if (!GameManager.Instance.IsPlaying)
+        {
+            return;
+        }
+
+            Vector3 newLocal;
+
+		    newLocal = gameObject.transform.position;
+		
+		    float deltaSpeed = GameManager.Instance.Speed;
+		
+		    newLocal.z -= deltaSpeed * 0.02f;
+
+     	InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift);
+
+		
+		
+    }
+
+	public void GetMe()
+	{
+
+		BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+		cache.enabled = false;
+
+		Destroy(gameObject);
+		InfinityObjectManager.Instance.removeGoodsByType(gameObject.name);
+    }
+}

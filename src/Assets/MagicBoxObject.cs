@@ -1,0 +1,60 @@
+using System.Collections;
+using UnityEngine;
+
+public class MagicBoxObject : MonoBehaviour
+{
+	public Vector3 shift;
+	public GameObject detonator;
+	public GameObject magicBoxObject;
+
+    void FixedUpdate()
+    {
+
+        if (!GameManager.Instance.IsPlaying)
+        {
+            return;
+        }
+
+        float newLocalZ = gameObject.transform.position.z;
+        float deltaSpeed = GameManager.Instance.Speed;
+		
+		newLocalZ = newLocalZ - deltaSpeed * 0.02f;
+		
+		InfinityObjectManager.Instance.positionOnEath(gameObject, newLocalZ, shift);
+    }
+
+	public void GetMe()
+	{
+
+        GameManager.Instance.currentBoxAmount++;
+
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        cache.enabled = false;
+
+        if (detonator != null && magicBoxObject != null)
+        {
+            detonator.SetActive(true);
+            DestroyOnInvisible cache2 = magicBoxObject.GetComponent<DestroyOnInvisible>() as DestroyOnInvisible;
+            if (cache2 != null)
+            {
+                cache2.freeze = true;
+            }
+            Destroy(magicBoxObject);
+            StartCoroutine(destroyBang());
+        }
+        else
+        {
+            Destroy(transform.parent.gameObject);
+        }
+    }
+
+    IEnumerator destroyBang()
+    {
+        yield return new WaitForSeconds(1.3f);
+        if (detonator)
+        {
+            Destroy(detonator.gameObject);
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class MagnetObject : MonoBehaviour
+{
+	public Vector3 shift;
+	public GameObject detonator;
+	public GameObject magnetObject;
+	bool stopMove = false;
+
+	void FixedUpdate()
+	{
+        if (!GameManager.Instance.IsPlaying || this.stopMove)
+        {
+            return;
+        }
+        
+        Vector3 newLocal = gameObject.transform.position;
+
+		float deltaSpeed = GameManager.Instance.Speed;
+
+		newLocal.z -= deltaSpeed * 0.02f;
+
+        InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift);
+		
+	}
+	
+	public void GetMe()
+	{
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        cache.enabled = false;
+
+        Destroy(gameObject);
+    }
+}

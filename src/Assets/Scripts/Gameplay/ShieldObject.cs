@@ -1,0 +1,72 @@
+using UnityEngine;
+using System.Collections;
+
+public class ShieldObject : MonoBehaviour
+{
+    public Vector3 shift;
+
+    public GameObject detonator;
+    public GameObject shieldObject;
+
+    public float rotationSpeed = 7f;
+
+    void Start()
+    {
+        float randy = Random.Range(0f, 200f);
+        transform.Rotate(new Vector3(0, randy, 0));
+    }
+
+    void FixedUpdate()
+    {
+        if (!GameManager.Instance.IsPlaying)
+        {
+            return;
+        }
+
+        transform.Rotate(new Vector3(0, rotationSpeed, 0));
+
+        float temp = gameObject.transform.position.z;
+
+        // двигаем по Z
+        float speed = GameManager.Instance.Speed;
+        temp -= speed * 0.02f;
+
+        InfinityObjectManager.Instance.positionOnEath(gameObject, temp, shift, false);
+    }
+
+    public void GetMe()
+    {
+        BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+        collider.enabled = false;
+
+        if (detonator != null && shieldObject != null)
+        {
+            detonator.SetActive(true);
+
+            DestroyOnInvisible destroyOnInvisible = shieldObject.GetComponent<DestroyOnInvisible>();
+            if (destroyOnInvisible != null)
+            {
+                destroyOnInvisible.freeze = true;
+            }
+
+            Destroy(shieldObject);
+
+            StartCoroutine(destroyBang());
+        }
+        else
+        {
+            Destroy(transform.parent.gameObject);
+        }
+    }
+
+    private IEnumerator destroyBang()
+    {
+        yield return new WaitForSeconds(1.3f);
+
+        if (detonator)
+        {
+            Destroy(detonator.gameObject);
+            Destroy(gameObject);
+        }
+    }
+}

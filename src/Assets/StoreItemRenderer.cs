@@ -1,0 +1,228 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
+{	
+	public Text titleLabel;
+	public Text amountTitleLabel;
+	public Text amountLabel;
+	public GameObject icoImage;
+	public Image frameItem;
+	public Image expandImage;
+	public Button expandButton;
+
+	public Image leftBgImage;
+	public Image pointSeparator;
+	public GameObject leftBg;
+
+	public Text costLabel;
+	public GameObject costPanel;
+	
+	public Text buyText;
+	public Button buyButton;
+	
+	public Text decriptionText;
+	public GameObject rightBg;
+	
+	[ExecuteInEditMode]
+	public StoreItem storeItem;
+	
+	public GameObject BuyButton
+	{
+		get
+		{
+			return buyButton.gameObject;
+		}
+	}
+	
+	public StoreItem CurrentStoreItem
+	{
+		get
+		{
+			return this.storeItem;
+		}
+		set{ this.storeItem = value;}
+	}
+
+	public delegate void StoreItemUpdated();
+	private IStoreController iController;
+
+	private GameObject collapseButton;
+
+	public GarageController.FrameClickHandler frameClickDelegate;
+	
+	public void init(StoreItem sItem, IStoreController controller)
+	{
+		storeItem = sItem;
+		UpdateMe();
+		iController = controller;
+		iController.StoreItemUpdatedEvent += UpdateMe;
+	}
+	
+	public void handler_frameClicked()
+	{
+		if (storeItem.amountInInventory > 0)
+		{
+			frameClickDelegate(storeItem);
+		}
+	}
+
+	public void handler_expandButtonClick()
+	{
+		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank_expand") as Sprite;
+		leftBgImage.SetNativeSize();
+		element.preferredHeight = 405;
+
+		expandImage.gameObject.SetActive(false);
+		expandButton.gameObject.SetActive(false);
+		pointSeparator.gameObject.SetActive(true);
+
+		if (this.collapseButton == null)
+		{
+			this.collapseButton = new GameObject();
+			this.collapseButton.name = "collapse button";
+			Vector3 position = new Vector3(0, 0, 0);
+			Instantiate(this.collapseButton, position, this.transform.rotation);
+			
+			
+			this.collapseButton.transform.SetParent(this.leftBg.transform, false);
+			
+			
+			RectTransform rectT = this.collapseButton.AddComponent<RectTransform>() as RectTransform;
+			
+			
+			rectT.localPosition = new Vector3(rectT.localPosition.x + 190,
+			                                  rectT.localPosition.y - 192,                                   
+			                                  rectT.localPosition.z
+			                                  );
+			
+			rectT.sizeDelta = new Vector2(400, 240);
+			
+			Image img = this.collapseButton.AddComponent<Image>() as Image;
+			
+			
+			img.color = new Color(0.01f, 0.01f, 0.6f, 0);
+			
+			Button btn = this.collapseButton.AddComponent<Button>() as Button;
+			
+			btn.onClick.AddListener(() => { this.handler_collapseButtonClick(); });
+			
+			
+			this.decriptionText.gameObject.SetActive(true);
+			(this.decriptionText.transform as RectTransform).sizeDelta = new Vector2(660, 230);
+		}
+		else
+		{
+			this.decriptionText.gameObject.SetActive(true);
+			this.collapseButton.SetActive(true);
+		}
+
+	}
+
+	public void handler_collapseButtonClick() {
+		this.collapseButton.SetActive(false);
+		pointSeparator.gameObject.SetActive(false);
+		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank") as Sprite;
+		leftBgImage.SetNativeSize();
+		element.preferredHeight = 163;
+		expandImage.gameObject.SetActive(true);
+		expandButton.gameObject.SetActive(true);
+		this.decriptionText.gameObject.SetActive(false);
+	}
+
+	public void setFrameClickDelegate(GarageController.FrameClickHandler item)
+	{
+		frameClickDelegate = item;
+	}
+
+	public void UpdateMe()
+	{
+		titleLabel.text = storeItem.title;
+		amountLabel.text = storeItem.amountInInventory.ToString();
+		decriptionText.text = storeItem.description;
+		this.costPanel.SetActive(true);
+		this.costLabel.text = storeItem.cost.ToString();
+
+		this.buyText.text = "buy";
+		this.buyButton.enabled = true;
+		(this.buyText.transform as RectTransform).anchoredPosition = new Vector2(0, 7);
+
+		if(storeItem.type.Contains("spacebox"))
+		{
+			this.amountLabel.text = string.Empty;
+			this.amountTitleLabel.text = string.Empty;
+		}
+
+		if (storeItem.type.Contains("mission"))
+		{
+			StatItem missionItem = StatisticsManager.Instance.getItemInCurrentLevel(storeItem.amount);
+			if (missionItem == null || missionItem.isDone)
+			{
+				Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
+				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled") as Sprite;
+				this.buyButton.enabled = false;
+				this.decriptionText.text = "mission accomplished";
+				this.costPanel.SetActive(false);
+				this.buyText.text = "OK";
+				(this.buyText.transform as RectTransform).anchoredPosition = new Vector2(0, 34);
+			}
+			else
+			{
+				Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
+				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button") as Sprite;
+			}
+
+			this.amountLabel.text = string.Empty;
+			this.amountTitleLabel.text = string.Empty;
+		}
+
+		if (storeItem.icon != null)
+		{
+			Image img = icoImage.GetComponent<Image>() as Image;
+			img.sprite = storeItem.icon;
+		}
+		
+		Sprite frStr = null;
+		
+		if (storeItem.isSelected)
+		{
+			frStr = Resources.Load<Sprite>("store_renderer_frame_center_red");
+		}
+		else
+		{
+			frStr = Resources.Load<Sprite>("store_renderer_frame_grey");
+		}
+		
+		frameItem.sprite = frStr;
+
+		
+
+		
+	}
+	
+	public void selectMe()
+	{
+		if (storeItem.type.Contains("mission"))
+		{
+			Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
+			rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled") as Sprite;
+			this.buyButton.enabled = false;
+			this.decriptionText.text = "mission accomplished";
+			this.costPanel.SetActive(false);
+			this.buyText.text = "OK";
+			
+			(this.buyText.transform as RectTransform).anchoredPosition = new Vector2(0, 34);
+		}
+
+	}
+	
+	void OnDestroy()
+	{
+		iController.StoreItemUpdatedEvent -= UpdateMe;
+	}
+	
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+public class SwipeDetector : MonoBehaviour
+{
+	private Vector2 touchStartPosition;
+	public Vector2 swipeDistance = new Vector2(17, 17);
+	public bool ended = false;
+	public string slotToChange;
+	
+	public void Update()
+	{
+		if(!GameManager.Instance.IsPlaying) {
+			ended = true;
+			return;
+		}
+		if(Input.touchCount == 1)
+		{
+			Touch touch = Input.GetTouch(0);
+
+			
+			if (touch.phase == TouchPhase.Began)
+			{  
+				ended = false;
+				touchStartPosition = touch.position;
+			}
+			else if (touch.phase == TouchPhase.Moved && !ended)
+			{
+				slotToChange = detectTouch(touch);
+			}
+			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+			{
+				if(!ended) {
+					slotToChange = detectTouch(touch);
+				}
+				ended = false;
+			}
+		}
+		if(slotToChange != string.Empty) {
+			TaxiController.Instance.changeSlot(slotToChange);
+		}
+		
+		slotToChange = string.Empty;
+	}
+	
+	private string detectTouch(Touch touch)
+	{
+		Vector2 touchPosition = touch.position - touchStartPosition;
+		if(touchPosition.x == 0) {
+			touchPosition.x = 1;	
+		}
+		float touchDelta = Mathf.Abs(touchPosition.y / touchPosition.x);
+		
+		if(touchDelta > 0.55f && Mathf.Abs(touchPosition.y) > swipeDistance.y) {
+			if (touchPosition.y > 0)
+			{
+				ended = true;
+				return "top";
+			}
+			else if (touchPosition.y < 0)
+			{
+				ended = true;
+				return "bottom";
+			}
+		} else if(Mathf.Abs(touchPosition.x) > swipeDistance.x) {
+			ended = true;
+			return touchPosition.x > 0 ? "right" : "left";
+		}
+		return string.Empty;
+	}
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections;
+
+public class MissleCollider : MonoBehaviour
+{
+	public GameObject detonator;
+	public GameObject cargoObject;
+	
+	private void OnTriggerEnter(Collider missileCollider)
+	{	
+		if (missileCollider.name.Contains("missile"))
+		{
+			Destroy(missileCollider.gameObject);
+
+			if (missileCollider.name.Contains("missile_5"))
+			{
+				CargoSpawner.Instance.removeNearestCargo(gameObject);
+				InfinityObjectManager.Instance.removeNearestBillboards(gameObject);
+			}
+
+			missileDestroyMe ();
+			PoliceController.Instance.callThePolice();
+		}
+	}
+	
+	public void missileDestroyMe()
+	{
+
+		AudioController.Instance.playExplosion();
+		GameManager.Instance.currentFloatScore += 250;
+		StatisticsManager.Instance.includeAction("collect_score", string.Empty, 250);
+		
+		BoxCollider col = gameObject.GetComponent<BoxCollider>();
+		if(col) {
+            col.enabled = false;
+        }
+   
+		if (detonator != null &&  cargoObject != null)
+		{
+			detonator.SetActive(true);
+			DestroyOnInvisible dot = cargoObject.GetComponent<DestroyOnInvisible>();
+			if(dot != null) {
+				dot.freeze = true;
+			}
+			Destroy(cargoObject);
+			StartCoroutine(destroyBang());
+			MoveCargoBackward mcb = GetComponent<MoveCargoBackward>();
+			mcb.CorrectSpeed();		
+		} 
+		else 
+		{
+			Destroy(gameObject);
+		}
+		
+		MoveCargoBackward mcbb = GetComponent<MoveCargoBackward>();
+		StatisticsManager.Instance.includeAction("blow_cargo", mcbb.cargoType, 1);
+	}
+	
+	IEnumerator destroyBang()
+	{
+		yield return new WaitForSeconds(0.5f);
+		if(detonator) {
+			Destroy(detonator.gameObject);	
+		}
+		Destroy(gameObject);
+	}
+}
