@@ -104,7 +104,9 @@ public class ShipCollider : MonoBehaviour {
 				StatisticsManager.Instance.includeAction("collect_coins_with_magnet", string.Empty, 1);
 			}
 
-			StatisticsManager.Instance.includeAction("collect_money", string.Empty, 1);
+			if(line!=0 && line!=3) {
+				StatisticsManager.Instance.includeAction("collect_money", string.Empty, 1);
+			}
 
 			if(!this.coinParticleSystem.gameObject.activeSelf) {	
 				this.coinParticleSystem.gameObject.SetActive(true);

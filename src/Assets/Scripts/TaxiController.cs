@@ -3,6 +3,7 @@ using UnityEngine;
 public class TaxiController : MovementScript {
 	static public TaxiController Instance;
 	public GameObject[] taxis;
+	public GameObject[] missiles;
 	public GameObject ship;
 	private ShipCollider shipCollider;
 	private ShipInstance shipInstance;
@@ -58,6 +59,14 @@ public class TaxiController : MovementScript {
 	}
 
 
+
+	public void fireMissile(string type) {
+		foreach(GameObject missile in missiles) {
+			if(missile.name==type) {
+				Instantiate(missile, RailsManager.Instance.getCargoPosition(new Vector3(0f, 0f, transform.position.z + 2f), currentLine), Quaternion.identity);
+			}
+		}
+	}
 
 	override public void ReplayAppearance ()
 	{

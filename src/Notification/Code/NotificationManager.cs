@@ -72,10 +72,10 @@ public class NotificationManager : MonoBehaviour
             NotEnouthMoneyWindow window = notEnouthMoney.GetComponent<NotEnouthMoneyWindow>();
             window.SetCancelClickHandler(new HandlerClickCancel(handler_notEnouthMoneyDialogCancel));
             window.SetBankClickHandler(new HandlerClickBank(handler_notEnouthMoneyDialogBank));
-            window.SetDescriptionText(description);
             Canvas canvas = FindObjectOfType<Canvas>();
             notEnouthMoney.transform.SetParent(canvas.transform, false);
         }
+        notEnouthMoney.GetComponent<NotEnouthMoneyWindow>().SetDescriptionText(description);
         notEnouthMoney.SetActive(true);
     }
 

@@ -242,6 +242,7 @@ public class GameManager
             else
             {
                 NotificationManager.Instance.showNotification("You win " + dailyBonus.prizeValue + " " + dailyBonus.prizeType, Resources.Load<Sprite>("coinTexture"));
+                TotalMoney += dailyBonus.prizeValue;
                 lastDalyBonusWin = lastDalyBonusWin + 1;
             }
 

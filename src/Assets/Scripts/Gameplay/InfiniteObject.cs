@@ -10,6 +10,16 @@ public class InfiniteObject : MonoBehaviour
 
     public List<GameObject> attachedBillboards;
 
+    public Vector3 shift;
+
+    void FixedUpdate()
+    {
+        if (GameManager.Instance.IsPlaying)
+        {
+            InfinityObjectManager.Instance.positionOnEath(gameObject, transform.position.z - GameManager.Instance.Speed * 0.02f, shift);
+        }
+    }
+
     public Bounds getBounds()
     {
         Dictionary<string, Bounds> list = InfinityObjectManager.Instance.boundsList;

@@ -348,6 +348,7 @@ public class InfinityObjectManager : MonoBehaviour
         currentDistance += bounds.size.z / 2;
 
         positionOnEath(newBuilding, currentDistance, go.transform.position);
+        newBuilding.GetComponent<InfiniteObject>().shift = go.transform.position;
 
         // назначаем детей и чистим родителей
         newBuilding.transform.parent = buildings.transform;

@@ -6,6 +6,7 @@ public class SwipeDetector : MonoBehaviour
 	public Vector2 swipeDistance = new Vector2(17, 17);
 	public bool ended = false;
 	public string slotToChange;
+	private float lastTapTime = -1f;
 	
 	public void Update()
 	{
@@ -22,6 +23,12 @@ public class SwipeDetector : MonoBehaviour
 			{  
 				ended = false;
 				touchStartPosition = touch.position;
+				if(Time.time - lastTapTime < 0.3f) {
+					lastTapTime = -1f;
+					doubleTap();
+				} else {
+					lastTapTime = Time.time;
+				}
 			}
 			else if (touch.phase == TouchPhase.Moved && !ended)
 			{
@@ -40,6 +47,20 @@ public class SwipeDetector : MonoBehaviour
 		}
 		
 		slotToChange = string.Empty;
+	}
+	
+	private void doubleTap()
+	{
+		if(GameManager.Instance.tutorialState && TutotialControler.Instance != null && TutotialControler.Instance.CurrentStep == 4) {
+			TutotialControler.Instance.nextStep();
+		}
+		string type = InventoryManager.Instance.CurrentMissile;
+		StoreItem item = type != null ? InventoryManager.Instance.getItem(type) : null;
+		if(item != null && item.amountInInventory > 0) {
+			item.amountInInventory--;
+			InventoryManager.Instance.save();
+			TaxiController.Instance.fireMissile(type);
+		}
 	}
 	
 	private string detectTouch(Touch touch)

@@ -170,7 +170,7 @@ public class StatisticsManager
 		return filteredByLevelItems[itemId];
 	}
 	
-	public void includeAction(string type, string subtype, float value, bool installState = false)
+	public void includeAction(string type, string subtype = "", float value = 1, bool installState = false)
 	{
 		if(!installState) {
 			AchievementController.Instance.includeAction(type, subtype, value);

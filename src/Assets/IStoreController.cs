@@ -1,0 +1,4 @@
+public interface IStoreController
+{
+	event StoreItemRenderer.StoreItemUpdated StoreItemUpdatedEvent;
+}

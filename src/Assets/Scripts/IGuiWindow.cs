@@ -1,0 +1,6 @@
+public interface IGuiWindow
+{
+	void open();
+	void close();
+	string Param { set; }
+}

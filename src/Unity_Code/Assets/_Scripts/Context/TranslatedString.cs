@@ -1,0 +1,5 @@
+public class TranslatedString
+{
+	public string lang;
+	public string name;
+}
