@@ -241,9 +241,9 @@ public static class Scenes
         foreach (var (name, type, taken, depth, billboard) in new[]
         {
             ("preset1", 1, "100100", 6f, -1), ("preset2", 1, "101000", 6f, -1), ("preset3", 1, "001001", 8f, 2),
-            ("preset4", 1, "100001", 6f, 0), ("preset5", 1, "101101", 8f, -1), ("preset6", 1, "000011", 6f, -1),
+            ("preset4", 1, "100100", 6f, 0), ("preset5", 1, "101101", 8f, -1), ("preset6", 1, "000011", 6f, -1),
             ("preset7", 1, "101101", 8f, -1), ("preset8", 1, "011001", 6f, 1), ("preset9", 1, "100010", 6f, 4),
-            ("preset10", 1, "000101", 6f, -1), ("preset11", 2, "101101", 8f, -1), ("preset12", 2, "101101", 8f, -1),
+            ("preset10", 1, "001100", 6f, -1), ("preset11", 2, "101101", 8f, -1), ("preset12", 2, "101101", 8f, -1),
             ("preset13", 2, "000111", 6f, 5), ("preset14", 2, "111001", 8f, -1)
         })
         {

@@ -12,14 +12,14 @@ static class Game
 {
     public static string SaveFolder;
 
-    public static void Start()
+    public static void Start(Action beforeLoad = null)
     {
         SaveFolder = Path.Combine(Path.GetTempPath(), "taxichase-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(SaveFolder);
-        Restart();
+        Restart(beforeLoad);
     }
 
-    public static void Restart()
+    public static void Restart(Action beforeLoad = null)
     {
         Host.Reset();
         ResetStatics(typeof(GameManager).Assembly);
@@ -27,6 +27,7 @@ static class Game
         UnityEngine.Random.seed = 7;
         Host.PersistentDataPath = SaveFolder;
         Scenes.Register();
+        beforeLoad?.Invoke();
         Host.LoadScene("GameScene");
         Host.Run(1);
     }

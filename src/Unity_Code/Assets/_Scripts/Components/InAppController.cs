@@ -44,7 +44,9 @@ public class InAppController : MonoBehaviour {
 		}
 		GameManager.Instance.isPayUser = true;
 		GameManager.Instance.save();
-		StoreController.Instance.updateItemList();
+		if(StoreController.Instance != null) {
+			StoreController.Instance.updateItemList();
+		}
 	}
 	
 	void handler_purchaseFailed(int errorCode, string error)
