@@ -120,7 +120,6 @@ namespace UnityEngine
         internal bool asset;
         bool active = true;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object")
         {
@@ -291,12 +290,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public Renderer renderer
         {
             get { return owner.GetComponent<Renderer>(); }
@@ -343,11 +336,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledField && owner.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -382,11 +370,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Host.invokes.Add(new Host.Timed { target = this, method = methodName, at = Time.time + time });
-        }
-
-        public void CancelInvoke()
-        {
-            Host.invokes.RemoveAll(i => i.target == (object)this);
         }
     }
 
@@ -608,12 +591,6 @@ namespace UnityEngine
             set { localPos = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
-        }
-
         public Vector3 localScale
         {
             get { return localScl; }
@@ -636,12 +613,6 @@ namespace UnityEngine
         {
             get { return rotation.eulerAngles; }
             set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -738,7 +709,6 @@ namespace UnityEngine
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             if (!source.activeSelf)
             {
                 copy.SetActive(false);

@@ -35,7 +35,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         internal bool enabledField = true;
-        public Material sharedMaterial;
         [NonSerialized] Material instance;
 
         public bool enabled
@@ -183,11 +182,6 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            playCount++;
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
             playCount++;
         }
 

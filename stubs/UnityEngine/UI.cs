@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -128,6 +123,5 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         public float preferredHeight;
-        public float preferredWidth;
     }
 }
