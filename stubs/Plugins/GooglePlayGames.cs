@@ -26,12 +26,11 @@ namespace GooglePlayGames
         public static PlayGamesPlatform Instance { get { return instance ??= new PlayGamesPlatform(); } }
 
         public PlayGamesLocalUser localUser { get; } = new PlayGamesLocalUser();
-        public bool Activated { get; private set; }
         public Dictionary<string, long> Scores { get; } = new Dictionary<string, long>();
         public List<string> UnlockedAchievements { get; } = new List<string>();
         public bool LeaderboardUIShown { get; private set; }
 
-        public static PlayGamesPlatform Activate() { Instance.Activated = true; return Instance; }
+        public static PlayGamesPlatform Activate() { return Instance; }
 
         public static void SignInForTest(string id, string userName, string avatarUrl)
         {

@@ -612,7 +612,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -646,11 +645,6 @@ namespace UnityEngine
         {
             localRot = localRot * Quaternion.Euler(eulers);
         }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
     }
 
     public sealed class RectTransform : Transform
@@ -683,7 +677,7 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyObject(source, null, map);
             copy.name = source.name + "(Clone)";
@@ -700,7 +694,7 @@ namespace UnityEngine
             {
                 Host.Activate(copy);
             }
-            return original is GameObject ? copy : (Object)map[original];
+            return copy;
         }
 
         static GameObject CopyObject(GameObject source, Transform parent, Dictionary<object, object> map)

@@ -95,19 +95,6 @@ namespace UnityEngine
 
         public void RecalculateNormals()
         {
-            normals = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                Vector3 a = vertices[triangles[i]], b = vertices[triangles[i + 1]], c = vertices[triangles[i + 2]];
-                Vector3 n = Vector3.Cross(b - a, c - a);
-                normals[triangles[i]] += n;
-                normals[triangles[i + 1]] += n;
-                normals[triangles[i + 2]] += n;
-            }
-            for (int i = 0; i < normals.Length; i++)
-            {
-                normals[i] = normals[i].normalized;
-            }
         }
 
         public void Optimize()
@@ -177,12 +164,10 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1;
         public bool isPlaying;
-        [NonSerialized] public int playCount;
 
         public void Play()
         {
             isPlaying = true;
-            playCount++;
         }
 
         public void Stop()
