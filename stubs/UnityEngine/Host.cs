@@ -517,6 +517,13 @@ namespace UnityEngine
                     Call(b, "OnApplicationQuit");
                 }
             }
+            foreach (GameObject go in allObjects.ToArray())
+            {
+                if (go.transform.parentTransform == null && !go.asset)
+                {
+                    DestroyNow(go);
+                }
+            }
         }
     }
 

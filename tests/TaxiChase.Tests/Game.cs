@@ -19,8 +19,10 @@ static class Game
         Restart(beforeLoad);
     }
 
+    // Ends the running game as a process that ends does, then starts it again.
     public static void Restart(Action beforeLoad = null)
     {
+        Application.Quit();
         Host.Reset();
         ResetStatics(typeof(GameManager).Assembly);
         ResetStatics(typeof(OpenIABEventManager).Assembly);

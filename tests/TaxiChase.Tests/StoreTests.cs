@@ -138,7 +138,7 @@ public class StoreTests
     {
         OpenBoosts(9000);
         Game.Do("press BuyButton 3", "click 3 handler_frameClicked", "press BuyButton 9", "toggle GarageTab",
-            "click handler_carRendererClick police_taxi", "click handler_buyCarConfirmOk", "click handler_menuButtonClick");
+            "click handler_carRendererClick police_taxi", "click handler_buyCarConfirmOk");
         Game.Restart();
         Assert.Equal(10, Item("missile_5").amountInInventory);
         Assert.Equal("missile_5", InventoryManager.Instance.CurrentMissile);
