@@ -81,7 +81,7 @@ public static class Program
         return true;
     }
 
-    // What a button wired in the scene does: calls HANDLER on the N-th active component of the scene that has it.
+    // click [N] HANDLER [ARG]: presses the N-th button on screen wired to HANDLER (with ARG).
     static bool Click(string[] w)
     {
         int n = 1, first = 1;
@@ -90,39 +90,31 @@ public static class Program
         if (w.Length <= first) return false;
         string handler = w[first];
         string arg = w.Length > first + 1 ? string.Join(" ", w.Skip(first + 1)) : null;
-        var types = typeof(GameManager).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && t.GetMethod(handler) != null).ToList();
-        var found = new List<MonoBehaviour>();
-        foreach (GameObject go in Host.Objects())
-        {
-            foreach (Type t in types)
-            {
-                var c = go.GetComponent(t) as MonoBehaviour;
-                if (c != null && c.enabled && !found.Contains(c)) found.Add(c);
-            }
-        }
-        if (found.Count < n)
-        {
+        Button button = Host.Objects().Select(go => go.GetComponent<ClickHandler>())
+            .Where(c => c != null && c.handler == handler && (arg == null || c.argument == arg))
+            .Select(c => c.GetComponent<Button>()).Skip(n - 1).FirstOrDefault();
+        if (button == null)
             Console.WriteLine("nothing on screen answers " + handler + (n > 1 ? " #" + n : ""));
-            return true;
-        }
-        MonoBehaviour target = found[n - 1];
-        MethodInfo m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == handler && (arg == null
-            ? x.GetParameters().Length == 0
-            : x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)));
-        if (m == null)
+        else
+            Push(button);
+        return true;
+    }
+
+    static void Push(Button button)
+    {
+        if (!button.enabled)
         {
-            Console.WriteLine(handler + (arg == null ? " needs an argument" : " takes no argument"));
-            return true;
+            Console.WriteLine("'" + button.name + "' is disabled");
+            return;
         }
         try
         {
-            m.Invoke(target, arg == null ? null : new object[] { arg });
+            button.onClick.Invoke();
         }
         catch (TargetInvocationException e)
         {
             Console.Error.WriteLine("Exception: " + e.InnerException);
         }
-        return true;
     }
 
     static IEnumerable<T> Named<T>(string name) where T : Component
@@ -140,10 +132,8 @@ public static class Program
         Button button = Named<Button>(name).Skip(n - 1).FirstOrDefault();
         if (button == null)
             Console.WriteLine("no button '" + name + "'" + (n > 1 ? " #" + n : ""));
-        else if (!button.enabled)
-            Console.WriteLine("'" + name + "' is disabled");
         else
-            button.onClick.Invoke();
+            Push(button);
         return true;
     }
 
@@ -168,5 +158,46 @@ public static class Program
         {
             Console.WriteLine("  [gui] " + label);
         }
+        if (TaxiController.Instance != null && GameManager.Instance.IsPlaying) Road();
+    }
+
+    static readonly Dictionary<string, string> Pickups = new Dictionary<string, string>
+    {
+        ["Coin"] = "coin", ["Key"] = "key", ["MagicBox"] = "cosmic box", ["Nitro"] = "nitro",
+        ["Shield"] = "shield", ["Magnet"] = "magnet", ["DailyGood"] = "daily star"
+    };
+
+    // What the 3D view shows: the taxi's lane (0-2 upper row, 3-5 lower row, left to right), the police car when
+    // it chases, and on each lane the nearest wall or billboard, cargo and pickup ahead, with the distance to it.
+    static void Road()
+    {
+        TaxiController taxi = TaxiController.Instance;
+        PoliceController police = PoliceController.Instance;
+        Console.WriteLine("  road: taxi in lane " + taxi.currentLine + (police.policeEnabled ? ", police chasing in lane " + police.currentLine : ""));
+        float front = taxi.GetComponent<BoxCollider>().bounds.max.z, back = taxi.GetComponent<BoxCollider>().bounds.min.z;
+        var seen = new List<(int lane, int order, string what, GameObject go)>();
+        foreach (Transform building in InfinityObjectManager.Instance.buildings.transform)
+            foreach (Transform part in building)
+                seen.Add((Lane(part.localPosition), 0, part.name, part.gameObject));
+        foreach (Transform cargo in CargoSpawner.Instance.transform)
+            seen.Add((cargo.GetComponent<MoveCargoBackward>().line, 1, "cargo", cargo.gameObject));
+        foreach (Transform good in InfinityObjectManager.Instance.goods.transform)
+        {
+            MonoBehaviour script = good.GetComponent<MonoBehaviour>();
+            Vector3 shift = (Vector3)script.GetType().GetField("shift").GetValue(script);
+            seen.Add((Lane(shift), 2, Pickups[good.name.Replace("(Clone)", "")], good.gameObject));
+        }
+        var nearest = seen.Where(s => s.go.activeInHierarchy && s.go.GetComponent<BoxCollider>().enabled && s.go.GetComponent<BoxCollider>().bounds.max.z > back)
+            .Select(s => (s.lane, s.order, s.what, distance: Math.Max(0, s.go.GetComponent<BoxCollider>().bounds.min.z - front)))
+            .OrderBy(s => s.distance).GroupBy(s => (s.lane, s.order)).Select(g => g.First());
+        foreach (var lane in nearest.OrderBy(s => s.order).GroupBy(s => s.lane).OrderBy(g => g.Key))
+        {
+            Console.WriteLine("  lane " + lane.Key + ": " + string.Join(", ", lane.Select(s => s.what + " " + (int)Math.Round(s.distance))));
+        }
+    }
+
+    static int Lane(Vector3 position)
+    {
+        return (position.y > 14 ? 0 : 3) + (position.x < -6 ? 0 : position.x > 6 ? 2 : 1);
     }
 }

@@ -48,6 +48,17 @@ public static class Scenes
 
     static Button Btn(string name, GameObject parent, bool active = true) => Add<Button>(Img(name, parent, active).gameObject);
 
+    // A button wired in the editor to the handler it calls on a component (with its argument).
+    static Button Btn(string name, GameObject parent, MonoBehaviour target, string handler, string argument = null, bool active = true)
+    {
+        var button = Btn(name, parent, active);
+        var click = Add<ClickHandler>(button.gameObject);
+        click.target = target;
+        click.handler = handler;
+        click.argument = argument;
+        return button;
+    }
+
     static Toggle Tab(string name, GameObject parent, bool on, Action wiredTo)
     {
         var toggle = Add<Toggle>(Img(name, parent).gameObject);
@@ -104,21 +115,21 @@ public static class Scenes
         var finish = Add<FinishWindowController>(wmGo);
 
         var m = menu.mainMenu = Ui("MainMenu", canvas);
-        GameObject Animated(string name)
+        GameObject Animated(string name, string handler)
         {
-            var button = Btn(name, m).gameObject;
+            var button = Btn(name, m, menu, handler).gameObject;
             Add<Animator>(button).enabled = false;
             return button;
         }
-        menu.playButton = Animated("PlayButton");
-        menu.button1 = Animated("StoreButton");
-        menu.button2 = Animated("GarageButton");
-        menu.button3 = Animated("MissionsButton");
-        menu.button4 = Animated("BoardButton");
+        menu.playButton = Animated("PlayButton", nameof(menu.handler_playButtonClick));
+        menu.button1 = Animated("StoreButton", nameof(menu.handler_storeButtonClick));
+        menu.button2 = Animated("GarageButton", nameof(menu.handler_garageButtonClick));
+        menu.button3 = Animated("MissionsButton", nameof(menu.handler_missionsButtonClick));
+        menu.button4 = Animated("BoardButton", nameof(menu.handler_boardButtonClick));
         menu.totalMoney = Label("MenuMoney", m);
         menu.totalLifes = Label("MenuLives", m);
         menu.pleaseWaitText = Label("PleaseWait", m, "Please wait", false);
-        menu.getFreeMoneyButtton = Btn("FreeCoinsButton", m, false).gameObject;
+        menu.getFreeMoneyButtton = Btn("FreeCoinsButton", m, menu, nameof(menu.handler_getFreeCoinsButtonClick), null, false).gameObject;
 
         var header = Add<GamingHeaderController>(Ui("GamingHeader", canvas));
         var h = header.container = Ui("Header", header.gameObject, false);
@@ -138,7 +149,7 @@ public static class Scenes
         header.progressBarOne = Bar("ShieldBar", out header.progressBarOneMask, out header.progressBarOneIcon);
         header.progressBarTwo = Bar("MagnetBar", out header.progressBarTwoMask, out header.progressBarTwoIcon);
         header.progressBarThree = Bar("NitroBar", out header.progressBarThreeMask, out header.progressBarThreeIcon);
-        header.pauseButton = pause.pauseButton = Btn("PauseButton", header.gameObject, false).gameObject;
+        header.pauseButton = pause.pauseButton = Btn("PauseButton", header.gameObject, wm, nameof(wm.handler_pauseButtonClick), null, false).gameObject;
 
         var avatar = Add<AvatarElement>(Ui("Avatar", canvas));
         var ac = avatar.avatarContainer = Ui("AvatarContainer", avatar.gameObject, false);
@@ -146,18 +157,22 @@ public static class Scenes
         avatar.avatarMask = Ui("AvatarMask", ac, false);
         avatar.leftToHighScoreLabel = Label("LeftToHighScore", ac, "", false);
 
-        Add<UnityAdsController>(Ui("UnityAds", canvas)).button = Btn("AdsButton", canvas, false).gameObject;
+        var ads = Add<UnityAdsController>(Ui("UnityAds", canvas));
+        ads.button = Btn("AdsButton", canvas, ads, nameof(ads.handler_showAds), null, false).gameObject;
 
         var pp = pause.panel = Ui("PausePanel", canvas, false);
         MissionsPanel(pause, pp, () => pause.handlerToggle());
-        pause.muteOnButton = Btn("MuteOnButton", pp, false).gameObject;
-        pause.muteOffButton = Btn("MuteOffButton", pp).gameObject;
+        pause.muteOnButton = Btn("MuteOnButton", pp, pause, nameof(pause.handler_muteOnClick), null, false).gameObject;
+        pause.muteOffButton = Btn("MuteOffButton", pp, pause, nameof(pause.handler_muteOffClick)).gameObject;
+        Btn("MenuButton", pp, pause, nameof(pause.handler_menuButtonClick));
+        Btn("BackButton", pp, pause, nameof(pause.handler_backButtonClick));
 
         var sp = sos.panel = Ui("SOSPanel", canvas, false);
         sos.totalLifestCount = Label("SOSLives", sp);
         sos.currentLifesCount = Label("SOSCost", sp);
         sos.timeRemain = Label("SOSTime", sp);
-        sos.dialogWindow = NotEnoughMoney("NoLivesDialog", canvas, "Not enough lives to go on.", false);
+        Btn("SOSButton", sp, sos, nameof(sos.handler_sosbutton_click));
+        sos.dialogWindow = NotEnoughMoney("NoLivesDialog", canvas, "Not enough lives to go on.", false, false);
 
         var fp = finish.panel = Ui("FinishPanel", canvas, false);
         finish.totalLifes = Label("FinishLives", fp);
@@ -165,10 +180,12 @@ public static class Scenes
         finish.currentMoney = Label("FinishRunMoney", fp);
         finish.currentMoneyImage = Img("FinishRunMoneyIcon", fp, false);
         finish.currentScore = Label("FinishScore", fp);
-        finish.bonusImage = Img("BonusImage", fp, false);
+        finish.bonusImage = Btn("BonusImage", fp, finish, nameof(finish.handler_bonusImageClicked), null, false).GetComponent<Image>();
         finish.bonustext = Label("BonusText", fp, "", false);
         finish.bonusLeftText = Label("BonusLeftText", fp, "Catch a cosmic box to win a prize", false);
         finish.tapMeText = Label("TapMe", fp, "tap the box", false);
+        Btn("ReplayButton", fp, finish, nameof(finish.handler_replayButton));
+        Btn("MenuButton", fp, finish, nameof(finish.handler_returnToMenuButton));
 
         var tutorial = Add<TutotialControler>(Ui("Tutorial", canvas, false));
         tutorial.handImage = Img("Hand", tutorial.gameObject).gameObject;
@@ -190,11 +207,13 @@ public static class Scenes
         };
         managers.notificationManager = Prefab<NotificationManager>("NotificationManager");
         var nm = managers.notificationManager.GetComponent<NotificationManager>();
-        nm.notEnouthMoneyPrefab = Host.Prefab(NotEnoughMoney("NotEnoughMoneyWindow", null, "", true));
+        nm.notEnouthMoneyPrefab = Host.Prefab(NotEnoughMoney("NotEnoughMoneyWindow", null, "", true, true));
         var window = Ui("NotificationWindow", null);
         Add<Animator>(window);
         Add<CloseAnimation>(window);
-        Add<NotificationWindow>(window).descriptionText = Label("NotificationText", window);
+        var notification = Add<NotificationWindow>(window);
+        notification.descriptionText = Label("NotificationText", window);
+        Btn("HideButton", window, notification, nameof(notification.handler_clickForHide));
         nm.notificationWindowPrefab = Host.Prefab(window);
 
         var audio = Add<AudioController>(Go("AudioController"));
@@ -220,10 +239,14 @@ public static class Scenes
 
     static AchievementItem Achievement(string id, string action, float goal) => new AchievementItem { id = id, action = action, goal = goal };
 
-    static GameObject NotEnoughMoney(string name, GameObject parent, string text, bool active)
+    // The dialog has the buttons its code gives handlers: cancel, and the bank where it is given one.
+    static GameObject NotEnoughMoney(string name, GameObject parent, string text, bool active, bool bank)
     {
         var go = Ui(name, parent, active);
-        Add<NotEnouthMoneyWindow>(go).descriptionLabel = Label(name + "Text", go, text);
+        var window = Add<NotEnouthMoneyWindow>(go);
+        window.descriptionLabel = Label(name + "Text", go, text);
+        if (bank) Btn("BankButton", go, window, nameof(window.handler_clickBankButton));
+        Btn("CancelButton", go, window, nameof(window.handler_clickCancelButton));
         return go;
     }
 
@@ -430,6 +453,7 @@ public static class Scenes
         var canvas = NewCanvas();
         var store = Add<StoreController>(Ui("Store", canvas));
         store.bgImage = Img("Background", canvas);
+        Btn("MenuButton", canvas, store, nameof(store.handler_menuButtonClick));
         (store.moneyLabel, store.livesLabel, store.windowTitle) = Labels(canvas, "Store");
         store.leftToggleButton = Tab("StoreTab", canvas, true, () => store.handler_toggleClick());
         store.itemsLayoutGroup = Ui("StoreItems", canvas);
@@ -440,7 +464,7 @@ public static class Scenes
     }
 
     // A store item: its left part with title, icon and description, its right part with the cost and the buy button.
-    static GameObject ItemRenderer<T>(string name) where T : Component
+    static GameObject ItemRenderer<T>(string name) where T : MonoBehaviour
     {
         var go = Ui(name, null);
         Add<LayoutElement>(go).preferredHeight = 163;
@@ -455,7 +479,7 @@ public static class Scenes
             ("titleLabel", Label("ItemTitle", left.gameObject)),
             ("icoImage", Img("Icon", left.gameObject).gameObject),
             ("expandImage", Img("ExpandImage", left.gameObject)),
-            ("expandButton", Btn("ExpandButton", left.gameObject)),
+            ("expandButton", Btn("ExpandButton", left.gameObject, renderer, "handler_expandButtonClick")),
             ("pointSeparator", Img("PointSeparator", left.gameObject, false)),
             ("decriptionText", Label("Description", left.gameObject, "", false)));
         if (Has("amountLabel"))
@@ -463,7 +487,7 @@ public static class Scenes
             Wire(renderer, ("amountTitleLabel", Label("AmountTitle", left.gameObject, "You have:")),
                 ("amountLabel", Label("Amount", left.gameObject)), ("costLabel", Label("Cost", cost)));
         }
-        if (Has("frameItem")) Wire(renderer, ("frameItem", Img("Frame", left.gameObject)));
+        if (Has("frameItem")) Wire(renderer, ("frameItem", Btn("Frame", left.gameObject, renderer, "handler_frameClicked").GetComponent<Image>()));
         return Host.Prefab(go);
     }
 
@@ -472,13 +496,14 @@ public static class Scenes
         var canvas = NewCanvas();
         var garage = Add<GarageController>(Ui("Garage", canvas));
         garage.backgroundImage = Img("Background", canvas);
+        Btn("MenuButton", canvas, garage, nameof(garage.handler_menuButtonClick));
         (garage.moneyLabel, garage.livesLabel, garage.windowTitle) = Labels(canvas, "Garage");
         garage.leftToggleButton = Tab("GarageTab", canvas, true, () => garage.handler_toggleClick());
         garage.carsContainer = Ui("Cars", canvas);
         garage.carsList = Ui("CarsList", garage.carsContainer);
         foreach (var (name, cost) in new[] { ("taxi", 0), ("police_taxi", 5000), ("carrier", 15000) })
         {
-            var car = Sized(Img(name, garage.carsList).gameObject, 700, 500);
+            var car = Sized(Btn(name, garage.carsList, garage, nameof(garage.handler_carRendererClick), name).gameObject, 700, 500);
             var renderer = Add<CarItemRenderer>(car);
             renderer.carName = name;
             renderer.cost = cost;
@@ -487,15 +512,17 @@ public static class Scenes
         }
         garage.confirmWindow = Ui("ConfirmWindow", canvas, false);
         Label("ConfirmText", garage.confirmWindow, "Buy this car?");
+        Btn("OkButton", garage.confirmWindow, garage, nameof(garage.handler_buyCarConfirmOk));
+        Btn("CancelButton", garage.confirmWindow, garage, nameof(garage.handler_buyCarConfirmCancel));
         garage.itemsLayoutGroup = Ui("BoostItems", canvas, false);
         garage.separarorPrefab = Host.Prefab(Ui("Separator", null));
         garage.storeItemRendererPrefab = ItemRenderer<StoreItemRenderer>("StoreItem");
         garage.storeItemUpgradeRendererPrefab = ItemRenderer<StoreUpgradeItemRenderer>("UpgradeItem");
         var box = garage.magicBoxWindow = Ui("CosmicBoxWindow", canvas, false);
-        garage.cosmicBoxIcon = Img("CosmicBoxIcon", box).gameObject;
+        garage.cosmicBoxIcon = Btn("CosmicBoxIcon", box, garage, nameof(garage.handler_cosmicBoxClick)).gameObject;
         garage.tapMeAlert = Label("CosmicBoxTapMe", box, "tap the box").gameObject;
         garage.prizeValue = Label("CosmicBoxPrize", box);
-        garage.getPrizeButton = Btn("GetPrizeButton", box).gameObject;
+        garage.getPrizeButton = Btn("GetPrizeButton", box, garage, nameof(garage.handler_cosmicBoxClick)).gameObject;
     }
 
     static void Missions()
@@ -503,6 +530,7 @@ public static class Scenes
         var canvas = NewCanvas();
         var missions = Add<MissionsWindowController>(Ui("Missions", canvas));
         missions.bgImage = Img("Background", canvas);
+        Btn("MenuButton", canvas, missions, nameof(missions.handler_menuButtonClick));
         MissionsPanel(missions, canvas, () => missions.handlerToggle());
     }
 
@@ -511,6 +539,7 @@ public static class Scenes
         var canvas = NewCanvas();
         var board = Add<BoardController>(Ui("Board", canvas));
         board.bgImage = Img("Background", canvas);
+        Btn("MenuButton", canvas, board, nameof(board.handler_menuButtonClick));
         board.highScoreLabel = Label("HighScore", canvas);
     }
 }
@@ -527,5 +556,19 @@ public class CloseAnimation : MonoBehaviour
     void handler_animationCloseFinished()
     {
         gameObject.SetActive(false);
+    }
+}
+
+// A button's On Click () as the Unity editor keeps it: the handler it calls on a component, with its
+// argument; a copy of a prefab calls its own copy of the component.
+public class ClickHandler : MonoBehaviour
+{
+    public MonoBehaviour target;
+    public string handler;
+    public string argument;
+
+    void Awake()
+    {
+        GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(handler).Invoke(target, argument == null ? null : new object[] { argument }));
     }
 }

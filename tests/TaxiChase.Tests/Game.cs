@@ -43,6 +43,23 @@ static class Game
         }
     }
 
+    // What the start prints for a player command.
+    public static string Output(string command)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Do(command);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     // A run without the first-run tutorial, as a returning player starts it.
     public static void Play()
     {
