@@ -9,8 +9,6 @@ namespace GooglePlayGames
     public class PlayGamesLocalUser
     {
         public bool authenticated { get; internal set; }
-        public string id { get; internal set; } = "";
-        public string userName { get; internal set; } = "";
         public string AvatarURL { get; internal set; } = "";
 
         public void Authenticate(Action<bool> callback)
@@ -35,7 +33,7 @@ namespace GooglePlayGames
         public static void SignInForTest(string id, string userName, string avatarUrl)
         {
             PlayGamesLocalUser user = Instance.localUser;
-            user.id = id; user.userName = userName; user.AvatarURL = avatarUrl; user.authenticated = true;
+            user.AvatarURL = avatarUrl; user.authenticated = true;
         }
 
         // The board keeps each player's best score.
@@ -72,7 +70,7 @@ namespace GooglePlayGames.OurUtils
 {
     public static class Logger
     {
-        public static void w(string msg) { UnityEngine.Debug.LogWarning(" !!! [Play Games Plugin] WARNING: " + msg); }
+        internal static void w(string msg) { UnityEngine.Debug.LogWarning(" !!! [Play Games Plugin] WARNING: " + msg); }
     }
 }
 

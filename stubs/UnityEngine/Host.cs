@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -36,10 +35,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly Queue<Touch> touchQueue = new Queue<Touch>();
-        static readonly List<KeyCode> keyQueue = new List<KeyCode>();
         internal static readonly Dictionary<string, Object> loadedResources = new Dictionary<string, Object>();
         internal static Touch[] touches = new Touch[0];
-        internal static List<KeyCode> keys = new List<KeyCode>();
         static bool building;
         static string pendingLevel;
         internal static bool inFixedUpdate;
@@ -47,7 +44,7 @@ namespace UnityEngine
         internal static string loadedLevel = string.Empty;
         static int levelIndex;
 
-        public static float FrameTime = 0.02f;
+        internal static float FrameTime = 0.02f;
         public static string PersistentDataPath = ".";
         public static bool QuitRequested;
         public static readonly List<string> GuiLabels = new List<string>();
@@ -70,9 +67,7 @@ namespace UnityEngine
             invokes.Clear();
             animationHooks.Clear();
             touchQueue.Clear();
-            keyQueue.Clear();
             touches = new Touch[0];
-            keys.Clear();
             GuiLabels.Clear();
             Exceptions.Clear();
             loadedResources.Clear();
@@ -103,11 +98,6 @@ namespace UnityEngine
         public static void Touch(TouchPhase phase, Vector2 position)
         {
             touchQueue.Enqueue(new Touch { phase = phase, position = position });
-        }
-
-        public static void PressKey(KeyCode key)
-        {
-            keyQueue.Add(key);
         }
 
         public static void AnimationEvent(Animator animator, string boolName, bool value, float delay, string message)
@@ -173,12 +163,10 @@ namespace UnityEngine
             return list;
         }
 
-        public static void Frame()
+        static void Frame()
         {
             time += FrameTime;
             touches = touchQueue.Count > 0 ? new[] { touchQueue.Dequeue() } : new Touch[0];
-            keys = new List<KeyCode>(keyQueue);
-            keyQueue.Clear();
             StartPass();
             fixedAccumulator += FrameTime;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
@@ -522,11 +510,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13
     }
@@ -589,7 +572,6 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
         Ended,
         Canceled
     }
@@ -602,9 +584,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public static class Input
@@ -619,9 +599,10 @@ namespace UnityEngine
             return Host.touches[index];
         }
 
+        // No key is ever held down here.
         public static bool GetKey(KeyCode key)
         {
-            return Host.keys.Contains(key);
+            return false;
         }
     }
 
@@ -633,14 +614,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool Verbose;
-
+        // A player's log shows nowhere.
         public static void Log(object message)
         {
-            if (Verbose)
-            {
-                Console.Error.WriteLine(message);
-            }
         }
 
         public static void LogWarning(object message)
@@ -653,11 +629,6 @@ namespace UnityEngine
             Console.Error.WriteLine("Error: " + message);
         }
 
-        public static void LogException(Exception e)
-        {
-            Host.Report(e);
-        }
-
         public static void ClearDeveloperConsole()
         {
         }
@@ -666,11 +637,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public byte[] bytes;
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
     }
 
     public static class Resources

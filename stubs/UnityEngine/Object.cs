@@ -52,11 +52,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Instantiate(original, null, null);
@@ -94,7 +89,7 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
-        public static Object FindObjectOfType(Type type)
+        static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in Host.Objects())
             {
@@ -133,13 +128,6 @@ namespace UnityEngine
             transformComponent.owner = this;
             components.Add(transformComponent);
             Host.allObjects.Add(this);
-            foreach (Type t in componentTypes)
-            {
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                {
-                    AddComponent(t);
-                }
-            }
         }
 
         public Transform transform
@@ -230,7 +218,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
+        internal Component GetComponent(string type)
         {
             foreach (Component c in components)
             {
@@ -247,7 +235,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type type)
+        Component AddComponent(Type type)
         {
             if (type == typeof(RectTransform))
             {
@@ -264,7 +252,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void SendMessage(string methodName)
+        internal void SendMessage(string methodName)
         {
             Host.Send(this, methodName, null);
         }
@@ -356,7 +344,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines()
+        internal void StopAllCoroutines()
         {
             foreach (Coroutine c in Host.coroutines)
             {
@@ -394,16 +382,15 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         internal bool done;
         internal bool atEndOfFrame;
         float resumeAt;
-        Func<bool> waitUntil;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
         internal bool Ready(bool endOfFrame)
@@ -412,69 +399,46 @@ namespace UnityEngine
             {
                 return false;
             }
-            return Time.time >= resumeAt - 1e-4f && (waitUntil == null || waitUntil());
+            return Time.time >= resumeAt - 1e-4f;
         }
 
         internal void Step()
         {
             atEndOfFrame = false;
-            waitUntil = null;
             resumeAt = 0;
-            while (!done)
+            if (owner.destroyed || !owner.owner.activeInHierarchy)
             {
-                if (owner.destroyed || !owner.owner.activeInHierarchy)
-                {
-                    done = true;
-                    return;
-                }
-                IEnumerator top = stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Host.Report(e);
-                    done = true;
-                    return;
-                }
-                if (!more)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0)
-                    {
-                        done = true;
-                    }
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
-                if (current is WaitForSeconds wait)
-                {
-                    resumeAt = Time.time + wait.seconds;
-                }
-                else if (current is WaitForEndOfFrame)
-                {
-                    atEndOfFrame = true;
-                }
-                else if (current is Coroutine other)
-                {
-                    waitUntil = () => other.done;
-                }
-                else if (current is WWW www)
-                {
-                    waitUntil = () => www.isDone;
-                }
-                if (!atEndOfFrame)
-                {
-                    resumeAt = Math.Max(resumeAt, Time.time + 1e-3f);
-                }
+                done = true;
                 return;
+            }
+            bool more;
+            try
+            {
+                more = routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Host.Report(e);
+                done = true;
+                return;
+            }
+            if (!more)
+            {
+                done = true;
+                return;
+            }
+            // A WWW here is done at once, so it waits one frame like any other value.
+            if (routine.Current is WaitForSeconds wait)
+            {
+                resumeAt = Time.time + wait.seconds;
+            }
+            else if (routine.Current is WaitForEndOfFrame)
+            {
+                atEndOfFrame = true;
+            }
+            if (!atEndOfFrame)
+            {
+                resumeAt = Math.Max(resumeAt, Time.time + 1e-3f);
             }
         }
     }
@@ -520,7 +484,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get
             {
@@ -614,17 +578,17 @@ namespace UnityEngine
             get { return rotation.eulerAngles; }
         }
 
-        public Vector3 lossyScale
+        Vector3 lossyScale
         {
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             Vector3 scale = lossyScale;

@@ -35,13 +35,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
     }
 
     public struct LayerMask
@@ -49,11 +42,6 @@ namespace UnityEngine
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Goods", "Buldings", "Cargo", "PoliceBuildings" };
 
         public int value;
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.value;
-        }
 
         public static implicit operator LayerMask(int value)
         {
@@ -82,7 +70,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
@@ -174,7 +162,7 @@ namespace UnityEngine
                 if (hit && enter < best)
                 {
                     best = enter;
-                    hitInfo = new RaycastHit { collider = c, distance = enter, point = origin + dir * enter };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return best < float.MaxValue;

@@ -16,7 +16,7 @@ namespace UnityEngine
             set { SetTextureOffset("_MainTex", value); }
         }
 
-        public Vector2 GetTextureOffset(string propertyName)
+        Vector2 GetTextureOffset(string propertyName)
         {
             return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero;
         }
@@ -74,7 +74,7 @@ namespace UnityEngine
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Vector3[] normals = new Vector3[0];
-        public Bounds bounds;
+        internal Bounds bounds;
 
         public void Clear()
         {
@@ -104,7 +104,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh sharedMesh;
+        internal Mesh sharedMesh;
 
         public Mesh mesh
         {
@@ -119,16 +119,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 
@@ -137,7 +133,7 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public float playbackTime;
 
-        public bool GetBool(string name)
+        bool GetBool(string name)
         {
             return bools.TryGetValue(name, out bool value) && value;
         }
@@ -153,16 +149,10 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-    }
-
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1;
         public bool isPlaying;
 
         public void Play()
@@ -178,9 +168,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        ARGB32 = 5,
-        RGB24 = 3,
-        RGBA32 = 4
+        RGB24 = 3
     }
 
     public class Texture : Object
@@ -191,7 +179,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
+        Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
@@ -221,13 +209,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-        public Vector2 pivot;
+        internal Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { rect = rect };
         }
 
         internal static Sprite FromPng(byte[] png)
@@ -245,10 +231,6 @@ namespace UnityEngine
     {
     }
 
-    public class GUILayoutOption
-    {
-    }
-
     public static class GUI
     {
         public static int depth;
@@ -256,12 +238,12 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options)
+        public static void Label(string text)
         {
             Host.GuiLabels.Add(text);
         }
 
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
+        public static void Label(string text, GUIStyle style)
         {
             Host.GuiLabels.Add(text);
         }
@@ -269,13 +251,11 @@ namespace UnityEngine
 
     public sealed class WWW
     {
-        public readonly string url;
-        public readonly string error;
-        public readonly byte[] bytes = new byte[0];
+        readonly string error;
+        readonly byte[] bytes = new byte[0];
 
         public WWW(string url)
         {
-            this.url = url;
             if (!url.StartsWith("file://"))
             {
                 error = "Only file:// addresses can be loaded here";
@@ -289,11 +269,6 @@ namespace UnityEngine
             {
                 error = e.Message;
             }
-        }
-
-        public bool isDone
-        {
-            get { return true; }
         }
 
         public Texture2D texture

@@ -37,7 +37,7 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void Invoke(T0 arg0)
+        internal void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in listeners.ToArray())
             {
@@ -78,11 +78,8 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public static Selectable selected;
-
         public void Select()
         {
-            selected = this;
         }
     }
 
