@@ -74,6 +74,19 @@ public class BoardTests
     }
 
     [Fact]
+    public void AchievementReachedWithNobodySignedInIsUnlockedOnceAPlayerSignsIn()
+    {
+        Game.Start();
+        Game.Play();
+        GameManager.Instance.save();
+        Game.Restart(SignIn);
+        Assert.Empty(PlayGames.UnlockedAchievements);
+        Game.Play();
+        Assert.Equal(new[] { "first_ride" }, PlayGames.UnlockedAchievements);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void TapjoyCurrencyAndRewardsRaiseTotalMoneyAndTheMenuMoneyLabel()
     {
         Game.Start();

@@ -88,6 +88,7 @@ public class MissionsTests
     public void DailyChallengePaysItsPrizeOnceWhenTheStarsReachTheCost()
     {
         Game.Start();
+        GameManager.Instance.dayOfDailyBonusWin = DateTime.Now.AddDays(-1);
         Game.Do("click handler_missionsButtonClick", "toggle ChallengeTab");
         Assert.Equal("CHALLANGE", Game.Label("Title"));
         Assert.Equal("3 stars left to win", Game.Label("ComeBack"));
@@ -105,11 +106,48 @@ public class MissionsTests
         Assert.Equal("come back in:", Game.Label("ComeBack"));
         Assert.NotNull(Game.Label("ComeBackTime"));
         Assert.Equal("daily challenge complete", Game.Label("NotificationText"));
-        GameManager.Instance.lastDalyBonusWin = 9;
-        GameManager.Instance.dayOfDailyBonusWin = DateTime.Now.AddDays(-1);
-        GameManager.Instance.dailyBonusAmount = 6;
-        GameManager.Instance.CollectDailyItem();
-        Assert.Equal(3000, GameManager.Instance.TotalMoney);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void DailyPrizesDayAfterDayWalkThroughTheCoinsToTheCosmicBox()
+    {
+        Game.Start();
+        Game.Do("click handler_missionsButtonClick", "toggle ChallengeTab");
+        foreach (int cost in new[] { 3, 5, 7, 4, 4 })
+        {
+            GameManager.Instance.dayOfDailyBonusWin = DateTime.Now.AddDays(-1);
+            GameManager.Instance.dailyBonusAmount = 0;
+            Game.Do("toggle ChallengeTab", "toggle ChallengeTab");
+            Assert.Equal(cost + " stars left to win", Game.Label("ComeBack"));
+            for (int i = 0; i < cost; i++)
+            {
+                GameManager.Instance.CollectDailyItem();
+            }
+        }
+        Assert.Equal(4000, GameManager.Instance.TotalMoney);
+        Assert.Equal(2, GameManager.Instance.currentBoxAmount);
+    }
+
+    [Fact]
+    public void CosmicBoxCaughtInTheRunIsOpenedAtTheFinishAndItsPrizeCredited()
+    {
+        Game.Start();
+        Game.Play();
+        var box = (GameObject)UnityEngine.Object.Instantiate(InfinityObjectManager.Instance.magicBoxPrefab);
+        MagicBoxObject script = box.GetComponent<MagicBoxObject>();
+        script.shift = RailsManager.Instance.getCoinsPosition(script.shift, 4);
+        InfinityObjectManager.Instance.positionOnEath(box, 10, script.shift, false);
+        Crash();
+        Game.Do("wait 5.5");
+        Assert.Equal("You have 1 boxes", Game.Label("BonusText"));
+        Game.Do("click handler_bonusImageClicked");
+        string prize = Game.Label("BonusText");
+        int money = GameManager.Instance.TotalMoney;
+        Game.Do("click handler_bonusImageClicked");
+        Assert.Equal(GameManager.Instance.TotalMoney - money + " coins, tap to get", prize);
+        Assert.Equal(0, GameManager.Instance.currentBoxAmount);
+        Assert.Equal("Catch a cosmic box to win a prize", Game.Label("BonusLeftText"));
         Assert.Empty(Host.Exceptions);
     }
 

@@ -213,4 +213,17 @@ public class RunTests
         Assert.All(Sources(), s => Assert.False(s.mute));
         Assert.Empty(Host.Exceptions);
     }
+
+    [Fact]
+    public void ThemePlaysOnMutedAfterAVisitToTheStore()
+    {
+        Game.Start();
+        Game.Play();
+        Game.Do("click handler_pauseButtonClick", "click handler_muteOffClick", "click handler_menuButtonClick");
+        Game.Do("click handler_storeButtonClick", "click handler_menuButtonClick");
+        Assert.Equal("GameScene", Application.loadedLevelName);
+        Assert.True(AudioController.Instance.themeSource.isPlaying);
+        Assert.All(Sources(), s => Assert.True(s.mute));
+        Assert.Empty(Host.Exceptions);
+    }
 }

@@ -8,7 +8,12 @@ public class AudioController : MonoBehaviour
 
 	void Awake()
 	{
+		if(Instance != null) {
+			Destroy(gameObject);
+			return;
+		}
 		Instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	void Start()

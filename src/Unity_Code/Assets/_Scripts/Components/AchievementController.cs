@@ -36,8 +36,8 @@ public class AchievementController : MonoBehaviour {
 		totals[type] = total;
 		foreach(AchievementItem item in achievements) {
 			if(item.action == type && total >= item.goal && !reported.Contains(item.id)) {
-				reported.Add(item.id);
-				GamingCenterManager.Instance.reportAchievement(item.id);
+				string id = item.id;
+				GamingCenterManager.Instance.reportAchievement(id, success => { if(success) reported.Add(id); });
 			}
 		}
 	}

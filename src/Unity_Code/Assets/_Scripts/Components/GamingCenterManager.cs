@@ -46,8 +46,8 @@ public class GamingCenterManager : MonoBehaviour {
 		}
 	}
 	
-	public void reportAchievement(string id)
+	public void reportAchievement(string id, System.Action<bool> callback)
 	{
-		PlayGamesPlatform.Instance.ReportProgress(id, 100.0, null);
+		PlayGamesPlatform.Instance.ReportProgress(id, 100.0, callback);
 	}
 }
