@@ -231,8 +231,8 @@ namespace UnityEngine
 
         public Vector3 center { get { return c; } set { c = value; } }
         public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
-        internal Vector3 min { get { return c - e; } }
-        internal Vector3 max { get { return c + e; } }
+        public Vector3 min { get { return c - e; } }
+        public Vector3 max { get { return c + e; } }
 
         void SetMinMax(Vector3 lo, Vector3 hi) { e = (hi - lo) * 0.5f; c = lo + e; }
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }

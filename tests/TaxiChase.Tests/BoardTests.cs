@@ -78,7 +78,6 @@ public class BoardTests
     {
         Game.Start();
         Game.Play();
-        GameManager.Instance.save();
         Game.Restart(SignIn);
         Assert.Empty(PlayGames.UnlockedAchievements);
         Game.Play();

@@ -18,8 +18,7 @@ public static class DailyBonusInventory
             new DailyBonusItem { cost = 3, prizeType = "coins", prizeValue = 500 },
             new DailyBonusItem { cost = 5, prizeType = "coins", prizeValue = 1000 },
             new DailyBonusItem { cost = 7, prizeType = "coins", prizeValue = 2500 },
-            new DailyBonusItem { cost = 4, prizeType = "cosmicBox", prizeValue = 1 },
-            new DailyBonusItem { cost = 6, prizeType = "cosmicBox", prizeValue = 1 }
+            new DailyBonusItem { cost = 4, prizeType = "cosmicBox", prizeValue = 1 }
         };
     }
 
