@@ -174,21 +174,22 @@ public static class Program
         TaxiController taxi = TaxiController.Instance;
         PoliceController police = PoliceController.Instance;
         Console.WriteLine("  road: taxi in lane " + taxi.currentLine + (police.policeEnabled ? ", police chasing in lane " + police.currentLine : ""));
-        float front = taxi.GetComponent<BoxCollider>().bounds.max.z, back = taxi.GetComponent<BoxCollider>().bounds.min.z;
-        var seen = new List<(int lane, int order, string what, GameObject go)>();
+        Bounds taxiBox = taxi.GetComponent<BoxCollider>().bounds;
+        float front = taxiBox.max.z, back = taxiBox.min.z;
+        var seen = new List<(int lane, int order, string what, BoxCollider box)>();
         foreach (Transform building in InfinityObjectManager.Instance.buildings.transform)
             foreach (Transform part in building)
-                seen.Add((Lane(part.localPosition), 0, part.name, part.gameObject));
+                seen.Add((Lane(part.localPosition), 0, part.name, part.GetComponent<BoxCollider>()));
         foreach (Transform cargo in CargoSpawner.Instance.transform)
-            seen.Add((cargo.GetComponent<MoveCargoBackward>().line, 1, "cargo", cargo.gameObject));
+            seen.Add((cargo.GetComponent<MoveCargoBackward>().line, 1, "cargo", cargo.GetComponent<BoxCollider>()));
         foreach (Transform good in InfinityObjectManager.Instance.goods.transform)
         {
             MonoBehaviour script = good.GetComponent<MonoBehaviour>();
             Vector3 shift = (Vector3)script.GetType().GetField("shift").GetValue(script);
-            seen.Add((Lane(shift), 2, Pickups[good.name.Replace("(Clone)", "")], good.gameObject));
+            seen.Add((Lane(shift), 2, Pickups[good.name.Replace("(Clone)", "")], good.GetComponent<BoxCollider>()));
         }
-        var nearest = seen.Where(s => s.go.activeInHierarchy && s.go.GetComponent<BoxCollider>().enabled && s.go.GetComponent<BoxCollider>().bounds.max.z > back)
-            .Select(s => (s.lane, s.order, s.what, distance: Math.Max(0, s.go.GetComponent<BoxCollider>().bounds.min.z - front)))
+        var nearest = seen.Where(s => s.box.gameObject.activeInHierarchy && s.box.enabled && s.box.bounds.max.z > back)
+            .Select(s => (s.lane, s.order, s.what, distance: Math.Max(0, s.box.bounds.min.z - front)))
             .OrderBy(s => s.distance).GroupBy(s => (s.lane, s.order)).Select(g => g.First());
         foreach (var lane in nearest.OrderBy(s => s.order).GroupBy(s => s.lane).OrderBy(g => g.Key))
         {
