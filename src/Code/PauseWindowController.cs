@@ -111,9 +111,9 @@ public class PauseWindowController : MonoBehaviour, IGuiWindow
             }
 
             float progress = 0f;
-            int winDay = GameManager.Instance.dayOfDailyBonusWin.DayOfYear;
+            DateTime winDay = GameManager.Instance.dayOfDailyBonusWin.Date;
             DateTime now = DateTime.Now;
-            if (winDay == now.DayOfYear)
+            if (winDay == now.Date)
             {
                 progress = 1f;
                 comeBackTitle.text = "come back in:";
@@ -141,9 +141,15 @@ public class PauseWindowController : MonoBehaviour, IGuiWindow
             comeBackTime.gameObject.SetActive(false);
             starImage.gameObject.SetActive(false);
 
-            if (missionItems == null || missionItems.Count > 0 && missionItems[0].level != GameManager.Instance.ScoreCoefficient)
+            if (missionItems == null || missionItems.Count == 0 || missionItems[0].level != GameManager.Instance.ScoreCoefficient)
             {
                 missionItems = StatisticsManager.Instance.filteredByLevelItems;
+            }
+
+            foreach (RectTransform child in missionLayoutGroup.transform)
+            {
+                MissionItemRenderer renderer = child.GetComponent<MissionItemRenderer>();
+                renderer.destroyMe();
             }
 
             if (missionItems.Count == 0)
@@ -154,11 +160,6 @@ public class PauseWindowController : MonoBehaviour, IGuiWindow
             }
 
             int doneCount = 0;
-            foreach (RectTransform child in missionLayoutGroup.transform)
-            {
-                MissionItemRenderer renderer = child.GetComponent<MissionItemRenderer>();
-                renderer.destroyMe();
-            }
 
             foreach (StatItem item in missionItems)
             {

@@ -611,6 +611,11 @@ namespace UnityEngine
         {
             return false;
         }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return false;
+        }
     }
 
     public static class Screen

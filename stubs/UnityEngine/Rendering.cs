@@ -251,7 +251,7 @@ namespace UnityEngine
 
     public sealed class WWW
     {
-        readonly string error;
+        public readonly string error;
         readonly byte[] bytes = new byte[0];
 
         public WWW(string url)

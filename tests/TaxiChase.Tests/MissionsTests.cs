@@ -107,6 +107,27 @@ public class MissionsTests
         Assert.NotNull(Game.Label("ComeBackTime"));
         Assert.Equal("daily challenge complete", Game.Label("NotificationText"));
         Assert.Empty(Host.Exceptions);
+        // Started again the same day, the streak is kept: tomorrow's prize is the next one.
+        Game.Do("click handler_menuButtonClick");
+        Game.Restart();
+        GameManager.Instance.dayOfDailyBonusWin = DateTime.Now.AddDays(-1);
+        GameManager.Instance.dailyBonusAmount = 0;
+        Game.Do("click handler_missionsButtonClick", "toggle ChallengeTab");
+        Assert.Equal("5 stars left to win", Game.Label("ComeBack"));
+    }
+
+    [Fact]
+    public void DailyChallengeWonOnThisDayOfAnEarlierYearIsOpenToday()
+    {
+        Game.Start();
+        GameManager.Instance.dayOfDailyBonusWin = new DateTime(DateTime.Now.Year - 4, 1, 1).AddDays(DateTime.Now.DayOfYear - 1);
+        Game.Do("click handler_missionsButtonClick", "toggle ChallengeTab");
+        Assert.Equal("3 stars left to win", Game.Label("ComeBack"));
+        for (int i = 0; i < 3; i++)
+        {
+            GameManager.Instance.CollectDailyItem();
+        }
+        Assert.Equal(500, GameManager.Instance.TotalMoney);
     }
 
     [Fact]
@@ -196,6 +217,45 @@ public class MissionsTests
         Game.Do("wait 1");
         Assert.True(GameManager.Instance.CurrentScore > score);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void PauseWindowAfterTheLastLevelsMissionsAreDoneShowsNoneLeft()
+    {
+        Game.Start();
+        GameManager.Instance.ScoreCoefficient = 14;
+        StatisticsManager.Instance.filterByLevel();
+        Game.Play();
+        Game.Do("click handler_pauseButtonClick");
+        Assert.Equal(3, Labels("MissionTitle").Length);
+        Game.Do("click handler_backButtonClick");
+        for (int i = 0; i < 3; i++)
+        {
+            StatisticsManager.Instance.CloseMissionByMoney(i);
+        }
+        Assert.Equal(15, GameManager.Instance.ScoreCoefficient);
+        Game.Do("click handler_pauseButtonClick");
+        Assert.Empty(Labels("MissionTitle"));
+        Assert.Equal("All missions done!", Game.Label("AllMissionsDone"));
+    }
+
+    [Fact]
+    public void BeatHighScoreCountsOnlyWhenTheRunPassesTheHighScore()
+    {
+        Game.Start();
+        GameManager.Instance.ScoreCoefficient = 9;
+        StatisticsManager.Instance.filterByLevel();
+        GameManager.Instance.highScore = 1000;
+        Game.Play();
+        Game.Do("wait 1");
+        Assert.NotNull(Game.Label("LeftToHighScore"));
+        Game.Do("click handler_pauseButtonClick");
+        Assert.Equal("beat_high_score", Missions[1].type);
+        Assert.Equal(0, Missions[1].Value);
+        Game.Do("click handler_backButtonClick");
+        GameManager.Instance.highScore = GameManager.Instance.CurrentScore + 5;
+        Game.Do("wait 2");
+        Assert.Equal(1, Missions[1].Value);
     }
 
     [Fact]

@@ -118,6 +118,25 @@ public class RunTests
         Assert.NotNull(Game.Label("SOSTime"));
         Assert.False(PoliceController.Instance.policeEnabled);
         Assert.Empty(Host.Exceptions);
+        // The police steps sideways within its row, never past the row's end into the next.
+        Assert.Equal(2, RailsManager.Instance.getLineByDirection(2, "right"));
+        Assert.Equal(3, RailsManager.Instance.getLineByDirection(3, "left"));
+    }
+
+    [Fact]
+    public void BuildingLengthSpansAllItsParts()
+    {
+        Game.Start();
+        var building = new GameObject("two parts");
+        foreach (float z in new[] { -5f, 5f })
+        {
+            var part = new GameObject("part");
+            part.transform.SetParent(building.transform);
+            part.transform.localPosition = new Vector3(0, 0, z);
+            part.transform.localScale = new Vector3(10, 10, 6);
+            part.AddComponent<MeshRenderer>();
+        }
+        Assert.Equal(16, GameObjectHelper.calculateBounds(building.transform).size.z, 3);
     }
 
     [Fact]

@@ -54,7 +54,7 @@ public class MissionsWindowController : MonoBehaviour {
             }
             
             float progress = 0;
-            if (GameManager.Instance.dayOfDailyBonusWin.DayOfYear == DateTime.Now.DayOfYear)
+            if (GameManager.Instance.dayOfDailyBonusWin.Date == DateTime.Now.Date)
             {
                 progress = 1;
                 comeBackTitle.text = "come back in:";

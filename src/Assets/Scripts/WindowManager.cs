@@ -39,7 +39,7 @@ public class WindowManager : MonoBehaviour
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
-		    if (Input.GetKey(KeyCode.Escape))
+		    if (Input.GetKeyDown(KeyCode.Escape))
 		    {
 		        GameManager.Instance.prePauseGame();
 		    }

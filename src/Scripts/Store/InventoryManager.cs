@@ -51,9 +51,11 @@ public class InventoryManager
         if (File.Exists(Application.persistentDataPath + "/spaceinventory.dat"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream fs = File.Open(Application.persistentDataPath + "/spaceinventory.dat", FileMode.Open);
-            InventoryData data = (InventoryData)bf.Deserialize(fs);
-            fs.Close();
+            InventoryData data;
+            using (FileStream fs = File.Open(Application.persistentDataPath + "/spaceinventory.dat", FileMode.Open))
+            {
+                data = (InventoryData)bf.Deserialize(fs);
+            }
 
             foreach (InventoryItem savedItem in data.inventory)
             {

@@ -35,7 +35,7 @@ public class AvatarElement : MonoBehaviour
         }
         else
         {
-            if(leftToHighScoreLabel.gameObject.activeSelf)
+            if(leftToHighScoreLabel.gameObject.activeSelf && GameManager.Instance.highScore - GameManager.Instance.CurrentScore <= 0)
             {
                 StatisticsManager.Instance.includeAction("beat_high_score", string.Empty, 1f, false);
             }
@@ -59,6 +59,11 @@ public class AvatarElement : MonoBehaviour
 
         WWW www = new WWW(GameManager.Instance.avatarUrl);
         yield return www;
+
+        if (www.error != null)
+        {
+            yield break;
+        }
 
         avatarMask.SetActive(true);
 

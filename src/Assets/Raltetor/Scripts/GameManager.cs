@@ -222,7 +222,7 @@ public class GameManager
 
     public void CollectDailyItem()
     {
-        if (dayOfDailyBonusWin.DayOfYear == DateTime.Now.DayOfYear)
+        if (dayOfDailyBonusWin.Date == DateTime.Now.Date)
             return;
 
         var dailyBonus = DailyBonusInventory.getDailyBonus(lastDalyBonusWin + 1);
@@ -237,7 +237,8 @@ public class GameManager
             if (dailyBonus.prizeType == "cosmicBox")
             {
                 NotificationManager.Instance.showNotification("You win " + dailyBonus.prizeValue + " " + dailyBonus.prizeType,Resources.Load<Sprite>("spacebox_icon"));
-                currentBoxAmount++;				
+                currentBoxAmount += dailyBonus.prizeValue;
+                lastDalyBonusWin = lastDalyBonusWin + 1;
             }
             else
             {
@@ -365,7 +366,7 @@ public class GameManager
 
     public bool DailyBonusEnabled()
     {
-        if (dayOfDailyBonusWin.DayOfYear != DateTime.Now.DayOfYear)
+        if (dayOfDailyBonusWin.Date != DateTime.Now.Date)
             return true;
 
         return false;
@@ -419,9 +420,11 @@ public class GameManager
         {
             BinaryFormatter bf = new BinaryFormatter();
 
-            FileStream fs = File.Open(Application.persistentDataPath + "/spacesheep.dat", FileMode.Open);
-
-            GameData data = (GameData)bf.Deserialize(fs);
+            GameData data;
+            using (FileStream fs = File.Open(Application.persistentDataPath + "/spacesheep.dat", FileMode.Open))
+            {
+                data = (GameData)bf.Deserialize(fs);
+            }
 
             lives = data.lives;
             totalMoney = data.money;
@@ -445,21 +448,19 @@ public class GameManager
 
             this.dayOfDailyBonusWin = data.dayOfDailyBonusWin;
 
-            if (this.dayOfDailyBonusWin.Date == DateTime.Now.Date.AddDays(-1))
+            if (this.dayOfDailyBonusWin.Date == DateTime.Now.Date.AddDays(-1) || this.dayOfDailyBonusWin.Date == DateTime.Now.Date)
                 this.lastDalyBonusWin = data.lastDalyBonusWin;
-            else if (this.dayOfDailyBonusWin.DayOfYear != DateTime.Now.DayOfYear)
+            else
                 this.lastDalyBonusWin = -1;
 
             this.dailyBonusAmount = data.dailyBonusAmount;
             this.lastDalyBonusMine = data.lastDalyBonusMine;
 
-            if (lastDalyBonusMine.DayOfYear != DateTime.Now.DayOfYear)
+            if (lastDalyBonusMine.Date != DateTime.Now.Date)
             {
                 dailyBonusAmount = 0;
                 lastDalyBonusMine = DateTime.Now;
             }
-
-            fs.Close();
 
         }
         else

@@ -181,7 +181,7 @@ public class RailsManager : MonoBehaviour {
 				output = lineId - 1;
 			break;
 		}
-        if(output < 0 || output > 8) return lineId;
+        if(output < 0 || output > 8 || (direction == "right" && lineId % 3 == 2) || (direction == "left" && lineId % 3 == 0)) return lineId;
         return output;
     }
     

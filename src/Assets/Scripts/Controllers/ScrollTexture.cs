@@ -13,7 +13,7 @@ public class ScrollTexture : MonoBehaviour {
         acamulatedTime += Time.deltaTime;
         if(acamulatedTime >= 1/24f)
         {
-            mat.mainTextureOffset += scrollSpeed  *  Time.deltaTime;
+            mat.mainTextureOffset += scrollSpeed  *  acamulatedTime;
             acamulatedTime = 0;
         }
 	}

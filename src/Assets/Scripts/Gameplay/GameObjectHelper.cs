@@ -36,7 +36,7 @@ public class GameObjectHelper
             if (tr.renderer != null)
             {
                 Bounds localSpaceBounds = tr.renderer.bounds;
-                bounds.Encapsulate(localSpaceBounds.size);
+                bounds.Encapsulate(localSpaceBounds);
             }
         }
 

@@ -693,7 +693,7 @@ public class InfinityObjectManager : MonoBehaviour
 
     private float getHorizontalAngle(float zPosition, float oldValue)
     {
-        float temp2 = Mathf.Acos(zPosition / radiusVertical);
+        float temp2 = Mathf.Acos(zPosition / radiusHorizontal);
         float horizontal = temp2 * 180 / Mathf.PI;
         horizontal = 90 - horizontal;
         horizontal *= -1;

@@ -65,7 +65,7 @@ public class FinishWindowController : MonoBehaviour, IGuiWindow
 
             currentMoneyImage.gameObject.SetActive(true);
         }
-        else
+        else if (currentMoneyAmount == 0)
         {
             currentMoney.text = string.Empty;
 

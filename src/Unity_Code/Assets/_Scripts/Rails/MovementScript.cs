@@ -93,12 +93,12 @@ public class MovementScript : MonoBehaviour
 			transform.position = new Vector3(horizontalDirection, transform.position.y , ShiftZ);	
 		}
 		
-		if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection) {		
-			transform.position = new Vector3(transform.position.x, verticalDirection , ShiftZ);	
+		if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection + verticalOfset) {		
+			transform.position = new Vector3(transform.position.x, verticalDirection + verticalOfset, ShiftZ);	
 		}
 		
 		if((float)System.Math.Round((double)transform.position.x, 1) == horizontalDirection) {
-			if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection) {
+			if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection + verticalOfset) {
 				IsGap = false;
 			}
 		}
