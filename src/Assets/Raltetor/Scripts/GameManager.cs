@@ -238,15 +238,14 @@ public class GameManager
             {
                 NotificationManager.Instance.showNotification("You win " + dailyBonus.prizeValue + " " + dailyBonus.prizeType,Resources.Load<Sprite>("spacebox_icon"));
                 currentBoxAmount += dailyBonus.prizeValue;
-                lastDalyBonusWin = lastDalyBonusWin + 1;
             }
             else
             {
                 NotificationManager.Instance.showNotification("You win " + dailyBonus.prizeValue + " " + dailyBonus.prizeType, Resources.Load<Sprite>("coinTexture"));
                 TotalMoney += dailyBonus.prizeValue;
-                lastDalyBonusWin = lastDalyBonusWin + 1;
             }
 
+            lastDalyBonusWin = lastDalyBonusWin + 1;
             dayOfDailyBonusWin = DateTime.Now;
             StatisticsManager.Instance.includeAction("complete_dailychallenge", string.Empty, 1, false);
         }        
