@@ -55,7 +55,7 @@ public class SOSWindowController : MonoBehaviour, IGuiWindow
         else
         {
             close();
-            WindowManager.Instance.openWindow("FinishWindowController");
+            WindowManager.Instance.openWindow(WindowManager.FINISH_WINDOW);
             GameManager.Instance.finishGame();
         }
     }
@@ -87,7 +87,7 @@ public class SOSWindowController : MonoBehaviour, IGuiWindow
     {
         GameManager.Instance.finishGame();
         dialogWindow.SetActive(false);
-        WindowManager.Instance.openWindow("FinishWindowController");
+        WindowManager.Instance.openWindow(WindowManager.FINISH_WINDOW);
     }
 
     private void setTime()

@@ -328,10 +328,10 @@ public class ShipCollider : MonoBehaviour {
 		TaxiController.Instance.StopMoving(true);
 		IsIBurning = false;
 		if(colliderTransform.parent!=null && colliderTransform.parent.name.Contains("preset")) {
-			WindowManager.Instance.openWindow("SOSWindowController", "building");
+			WindowManager.Instance.openWindow(WindowManager.SOS_WINDOW, "building");
 		}
 		else {
-			WindowManager.Instance.openWindow("SOSWindowController", "nonBuilding");	
+			WindowManager.Instance.openWindow(WindowManager.SOS_WINDOW, "nonBuilding");	
 		}
 		GameManager.Instance.nitroCurrentTime = 0;
 		GameManager.Instance.magnetCurrentTime = 0;

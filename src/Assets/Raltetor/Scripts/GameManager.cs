@@ -325,7 +325,7 @@ public class GameManager
 
     public void postPauseGame()
     {
-        WindowManager.Instance.openWindow("PauseWindowController");
+        WindowManager.Instance.openWindow(WindowManager.PAUSE_WINDOW);
     }
 
     public void unPauseGame()
