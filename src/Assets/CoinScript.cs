@@ -75,7 +75,7 @@ public class CoinScript : MonoBehaviour
 
         GameManager.Instance.CurrentMoney += 1;
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
         cache.enabled = false;
         
 

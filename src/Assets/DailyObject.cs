@@ -41,14 +41,14 @@ public class DailyObject : MonoBehaviour
 	public void GetMe()
 	{
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
         cache.enabled = false;
 
 
         if (detonator != null && dailyObject != null)
         {
             detonator.SetActive(true);
-            DestroyOnInvisible cache2 = dailyObject.GetComponent<DestroyOnInvisible>() as DestroyOnInvisible;
+            DestroyOnInvisible cache2 = dailyObject.GetComponent<DestroyOnInvisible>();
             if (cache2 != null)
             {
                 cache2.freeze = true;

@@ -33,7 +33,7 @@ public class KeyScript : MonoBehaviour
 	public void GetMe()
 	{
 
-		BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+		BoxCollider cache = gameObject.GetComponent<BoxCollider>();
 		cache.enabled = false;
 
 		Destroy(gameObject);

@@ -28,13 +28,13 @@ public class MagicBoxObject : MonoBehaviour
 
         GameManager.Instance.currentBoxAmount++;
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
         cache.enabled = false;
 
         if (detonator != null && magicBoxObject != null)
         {
             detonator.SetActive(true);
-            DestroyOnInvisible cache2 = magicBoxObject.GetComponent<DestroyOnInvisible>() as DestroyOnInvisible;
+            DestroyOnInvisible cache2 = magicBoxObject.GetComponent<DestroyOnInvisible>();
             if (cache2 != null)
             {
                 cache2.freeze = true;

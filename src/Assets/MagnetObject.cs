@@ -26,7 +26,7 @@ public class MagnetObject : MonoBehaviour
 	
 	public void GetMe()
 	{
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
         cache.enabled = false;
 
         Destroy(gameObject);

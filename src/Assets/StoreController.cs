@@ -112,7 +112,7 @@ public class StoreController : MonoBehaviour, IStoreController
 		item.amountInInventory = GameManager.Instance.TotalMoney;
 		item.amount = 1;
 		item.type = "disable_ads";
-		item.icon = Resources.Load<Sprite>("stop_one") as Sprite;
+		item.icon = Resources.Load<Sprite>("stop_one");
 		item.description = "Disable all ads in the game for 0.99$.";
 		this.itemsList.Add(item.type, item);
 
@@ -121,7 +121,7 @@ public class StoreController : MonoBehaviour, IStoreController
 		item.amountInInventory = GameManager.Instance.TotalMoney;
 		item.amount = 10000;
 		item.type = "disable_ads_and_bonus";
-		item.icon = Resources.Load<Sprite>("stop_one") as Sprite;
+		item.icon = Resources.Load<Sprite>("stop_one");
 		item.description = "Disable all ads in the game and get Bonus 10 000 coins + 20 lives for 3.99$.";
 		this.itemsList.Add(item.type, item);
 

@@ -72,7 +72,7 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 	public void handler_expandButtonClick()
 	{
 		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
-		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank_expand") as Sprite;
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank_expand");
 		leftBgImage.SetNativeSize();
 		element.preferredHeight = 405;
 
@@ -91,7 +91,7 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 			this.collapseButton.transform.SetParent(this.leftBg.transform, false);
 			
 			
-			RectTransform rectT = this.collapseButton.AddComponent<RectTransform>() as RectTransform;
+			RectTransform rectT = this.collapseButton.AddComponent<RectTransform>();
 			
 			
 			rectT.localPosition = new Vector3(rectT.localPosition.x + 190,
@@ -101,12 +101,12 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 			
 			rectT.sizeDelta = new Vector2(400, 240);
 			
-			Image img = this.collapseButton.AddComponent<Image>() as Image;
+			Image img = this.collapseButton.AddComponent<Image>();
 			
 			
 			img.color = new Color(0.01f, 0.01f, 0.6f, 0);
 			
-			Button btn = this.collapseButton.AddComponent<Button>() as Button;
+			Button btn = this.collapseButton.AddComponent<Button>();
 			
 			btn.onClick.AddListener(() => { this.handler_collapseButtonClick(); });
 			
@@ -126,7 +126,7 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 		this.collapseButton.SetActive(false);
 		pointSeparator.gameObject.SetActive(false);
 		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
-		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank") as Sprite;
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank");
 		leftBgImage.SetNativeSize();
 		element.preferredHeight = 163;
 		expandImage.gameObject.SetActive(true);
@@ -162,8 +162,8 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 			StatItem missionItem = StatisticsManager.Instance.getItemInCurrentLevel(storeItem.amount);
 			if (missionItem == null || missionItem.isDone)
 			{
-				Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
-				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled") as Sprite;
+				Image rightBgImg = this.rightBg.GetComponent<Image>();
+				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled");
 				this.buyButton.enabled = false;
 				this.decriptionText.text = "mission accomplished";
 				this.costPanel.SetActive(false);
@@ -172,8 +172,8 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 			}
 			else
 			{
-				Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
-				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button") as Sprite;
+				Image rightBgImg = this.rightBg.GetComponent<Image>();
+				rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button");
 			}
 
 			this.amountLabel.text = string.Empty;
@@ -182,7 +182,7 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 
 		if (storeItem.icon != null)
 		{
-			Image img = icoImage.GetComponent<Image>() as Image;
+			Image img = icoImage.GetComponent<Image>();
 			img.sprite = storeItem.icon;
 		}
 		
@@ -208,8 +208,8 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 	{
 		if (storeItem.type.Contains("mission"))
 		{
-			Image rightBgImg = this.rightBg.GetComponent<Image>() as Image;
-			rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled") as Sprite;
+			Image rightBgImg = this.rightBg.GetComponent<Image>();
+			rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled");
 			this.buyButton.enabled = false;
 			this.decriptionText.text = "mission accomplished";
 			this.costPanel.SetActive(false);

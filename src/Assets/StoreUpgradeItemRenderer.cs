@@ -66,7 +66,7 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 	public void handler_expandButtonClick()
 	{
 		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
-		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank_expand") as Sprite;
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank_expand");
 		leftBgImage.SetNativeSize();
 		element.preferredHeight = 405;
 		
@@ -85,7 +85,7 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 			this.collapseButton.transform.SetParent(this.leftBg.transform, false);
 			
 			
-			RectTransform rectT = this.collapseButton.AddComponent<RectTransform>() as RectTransform;
+			RectTransform rectT = this.collapseButton.AddComponent<RectTransform>();
 			
 			
 			rectT.localPosition = new Vector3(rectT.localPosition.x + 190,
@@ -95,12 +95,12 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 			
 			rectT.sizeDelta = new Vector2(400, 240);
 			
-			Image img = this.collapseButton.AddComponent<Image>() as Image;
+			Image img = this.collapseButton.AddComponent<Image>();
 			
 			
 			img.color = new Color(0.01f, 0.01f, 0.6f, 0);
 			
-			Button btn = this.collapseButton.AddComponent<Button>() as Button;
+			Button btn = this.collapseButton.AddComponent<Button>();
 			
 			btn.onClick.AddListener(() => { this.handler_collapseButtonClick(); });
 			
@@ -121,7 +121,7 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 		this.collapseButton.SetActive(false);
 		pointSeparator.gameObject.SetActive(false);
 		LayoutElement element = this.gameObject.GetComponent<LayoutElement>();
-		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank") as Sprite;
+		leftBgImage.sprite = Resources.Load<Sprite>("store_renderer_bg_blank");
 		leftBgImage.SetNativeSize();
 		element.preferredHeight = 163;
 		expandImage.gameObject.SetActive(true);
@@ -142,8 +142,8 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 		amountLabel.text = "" + storeItem.amountInInventory;
 
 		if (storeItem.amountInInventory >= 5) {
-			Image imgRerender = this.rightBg.GetComponent<Image>() as Image;
-			imgRerender.sprite = Resources.Load<Sprite>("store_renderer_button_disabled") as Sprite;
+			Image imgRerender = this.rightBg.GetComponent<Image>();
+			imgRerender.sprite = Resources.Load<Sprite>("store_renderer_button_disabled");
 			this.buyButton.enabled = false;
 			
 			this.costPanel.SetActive(false);
@@ -158,7 +158,7 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 		
 		if (storeItem.icon != null)
 		{
-			Image img = icoImage.GetComponent<Image>() as Image;
+			Image img = icoImage.GetComponent<Image>();
 			img.sprite = storeItem.icon;
 		}
 		

@@ -126,7 +126,7 @@ public class PauseWindowController : MonoBehaviour, IGuiWindow
             else
             {
                 DailyBonusItem bonus = DailyBonusInventory.getDailyBonus(GameManager.Instance.lastDalyBonusWin + 1);
-                progress = (float)GameManager.Instance.dailyBonusAmount / (float)bonus.cost;
+                progress = (float)GameManager.Instance.dailyBonusAmount / bonus.cost;
                 int starsLeft = bonus.cost - GameManager.Instance.dailyBonusAmount;
                 comeBackTitle.text = starsLeft.ToString() + " stars left to win";
                 comeBackTitle.gameObject.SetActive(true);

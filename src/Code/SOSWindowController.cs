@@ -79,7 +79,7 @@ public class SOSWindowController : MonoBehaviour, IGuiWindow
         {
             dialogWindow.SetActive(true);
             NotEnouthMoneyWindow window = dialogWindow.GetComponent<NotEnouthMoneyWindow>();
-            window.SetCancelClickHandler(new NotificationManager.HandlerClickCancel(handler_clickCancel));
+            window.SetCancelClickHandler(handler_clickCancel);
         }
     }
 

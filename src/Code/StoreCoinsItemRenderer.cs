@@ -45,7 +45,7 @@ public class StoreCoinsItemRenderer : MonoBehaviour, IStoreItemRenderer
         storeItem = sItem;
         UpdateMe();
         iController = controller;
-        iController.StoreItemUpdatedEvent += new StoreItemRenderer.StoreItemUpdated(UpdateMe);
+        iController.StoreItemUpdatedEvent += UpdateMe;
     }
 
     public void handler_frameClicked()
@@ -133,7 +133,7 @@ public class StoreCoinsItemRenderer : MonoBehaviour, IStoreItemRenderer
 
     private void OnDestroy()
     {
-        iController.StoreItemUpdatedEvent -= new StoreItemRenderer.StoreItemUpdated(UpdateMe);
+        iController.StoreItemUpdatedEvent -= UpdateMe;
     }
 
     public void selectMe()

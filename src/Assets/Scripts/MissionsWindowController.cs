@@ -67,7 +67,7 @@ public class MissionsWindowController : MonoBehaviour {
             else
             {
                 DailyBonusItem db = DailyBonusInventory.getDailyBonus(GameManager.Instance.lastDalyBonusWin + 1);
-                progress = (float) GameManager.Instance.dailyBonusAmount / (float) db.cost;
+                progress = (float) GameManager.Instance.dailyBonusAmount / db.cost;
                 int left = db.cost - GameManager.Instance.dailyBonusAmount;
                 comeBackTitle.text = left.ToString() + " stars left to win";
                 comeBackTitle.gameObject.SetActive(true);

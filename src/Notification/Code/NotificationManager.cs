@@ -70,8 +70,8 @@ public class NotificationManager : MonoBehaviour
         {
             notEnouthMoney = Instantiate(notEnouthMoneyPrefab) as GameObject;
             NotEnouthMoneyWindow window = notEnouthMoney.GetComponent<NotEnouthMoneyWindow>();
-            window.SetCancelClickHandler(new HandlerClickCancel(handler_notEnouthMoneyDialogCancel));
-            window.SetBankClickHandler(new HandlerClickBank(handler_notEnouthMoneyDialogBank));
+            window.SetCancelClickHandler(handler_notEnouthMoneyDialogCancel);
+            window.SetBankClickHandler(handler_notEnouthMoneyDialogBank);
             Canvas canvas = FindObjectOfType<Canvas>();
             notEnouthMoney.transform.SetParent(canvas.transform, false);
         }

@@ -270,7 +270,7 @@ public class GarageController : MonoBehaviour, IStoreController
                     }
                 );
 
-            itemComponent.setFrameClickDelegate(new FrameClickHandler(handler_frameClick));
+            itemComponent.setFrameClickDelegate(handler_frameClick);
         }
 
         windowTitle.text = "BOOSTS";
@@ -377,8 +377,8 @@ public class GarageController : MonoBehaviour, IStoreController
         mustCloseCosmicBoxWindow = true;
         tapMeAlert.SetActive(false);
 
-        float starProbability = Random.value * 1f;
-        float typeProbability = Random.value * 1f;
+        float starProbability = Random.value;
+        float typeProbability = Random.value;
 
         if (starProbability < 0.88f)
         {

@@ -125,7 +125,7 @@ public class GameManager
     {
         get
         {
-            return (int)(Math.Round(currentFloatScore));
+            return (int)Math.Round(currentFloatScore);
         }
     }
 
@@ -253,7 +253,7 @@ public class GameManager
 
     public void finishGame()
     {
-        if ((int)(Mathf.Round(CurrentScore)) > highScore)
+        if (CurrentScore > highScore)
         {
             highScore = CurrentScore;
             GamingCenterManager.Instance.includeScore(highScore);

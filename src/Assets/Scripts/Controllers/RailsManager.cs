@@ -60,8 +60,8 @@ public class RailsManager : MonoBehaviour {
         float y2 = 0 + verticalOfset;
         float y3 = -maxVerticalDelta + verticalOfset;
         
-        float inputX = (float)System.Math.Round((double)inputPos.x, 1);
-        float inputY = (float)System.Math.Round((double)inputPos.y, 1);
+        float inputX = (float)System.Math.Round(inputPos.x, 1);
+        float inputY = (float)System.Math.Round(inputPos.y, 1);
         if((Mathf.Approximately( inputX, -maxHorizontalDelta)) && (Mathf.Approximately( inputY, y1)) ) return 0;
         if((Mathf.Approximately( inputX, 0)) && (Mathf.Approximately( inputY, y1)) ) return 1;
         if((Mathf.Approximately( inputX, maxHorizontalDelta)) && (Mathf.Approximately( inputY, y1)) ) return 2;

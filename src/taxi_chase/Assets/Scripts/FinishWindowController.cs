@@ -122,7 +122,7 @@ public class FinishWindowController : MonoBehaviour, IGuiWindow
             }
             else
             {
-                currentMoneyAmount += (int) Mathf.Round((float) (delta / 2));
+                currentMoneyAmount += (int) Mathf.Round(delta / 2);
             }
 
             currentMoney.text = currentMoneyAmount.ToString();
@@ -148,7 +148,7 @@ public class FinishWindowController : MonoBehaviour, IGuiWindow
             }
             else
             {
-                totalMoneyAmount += (int) Mathf.Round((float) (delta / 2));
+                totalMoneyAmount += (int) Mathf.Round(delta / 2);
             }
 
             totalMoney.text = totalMoneyAmount.ToString();
@@ -196,8 +196,8 @@ public class FinishWindowController : MonoBehaviour, IGuiWindow
             prizeState = true;
             tapMeText.gameObject.SetActive(false);
 
-            float starProbability = Random.value * 1f;
-            float typeProbability = Random.value * 1f;
+            float starProbability = Random.value;
+            float typeProbability = Random.value;
 
             if (starProbability < 0.88f)
             {

@@ -89,16 +89,16 @@ public class MovementScript : MonoBehaviour
 			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(position, lookUp), 0.1f);
 		}
 		
-		if((float)System.Math.Round((double)transform.position.x, 1) == horizontalDirection) {
+		if((float)System.Math.Round(transform.position.x, 1) == horizontalDirection) {
 			transform.position = new Vector3(horizontalDirection, transform.position.y , ShiftZ);	
 		}
 		
-		if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection + verticalOfset) {		
+		if((float)System.Math.Round(transform.position.y, 1) == verticalDirection + verticalOfset) {		
 			transform.position = new Vector3(transform.position.x, verticalDirection + verticalOfset, ShiftZ);	
 		}
 		
-		if((float)System.Math.Round((double)transform.position.x, 1) == horizontalDirection) {
-			if((float)System.Math.Round((double)transform.position.y, 1) == verticalDirection + verticalOfset) {
+		if((float)System.Math.Round(transform.position.x, 1) == horizontalDirection) {
+			if((float)System.Math.Round(transform.position.y, 1) == verticalDirection + verticalOfset) {
 				IsGap = false;
 			}
 		}
