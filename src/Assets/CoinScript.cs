@@ -75,8 +75,8 @@ public class CoinScript : MonoBehaviour
 
         GameManager.Instance.CurrentMoney += 1;
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
-        cache.enabled = false;
+        BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+        collider.enabled = false;
         
 
         Destroy(gameObject);

@@ -41,17 +41,17 @@ public class DailyObject : MonoBehaviour
 	public void GetMe()
 	{
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
-        cache.enabled = false;
+        BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+        collider.enabled = false;
 
 
         if (detonator != null && dailyObject != null)
         {
             detonator.SetActive(true);
-            DestroyOnInvisible cache2 = dailyObject.GetComponent<DestroyOnInvisible>();
-            if (cache2 != null)
+            DestroyOnInvisible destroyOnInvisible = dailyObject.GetComponent<DestroyOnInvisible>();
+            if (destroyOnInvisible != null)
             {
-                cache2.freeze = true;
+                destroyOnInvisible.freeze = true;
             }
             Destroy(dailyObject);
             StartCoroutine(destroyBang()); 

@@ -33,8 +33,8 @@ public class KeyScript : MonoBehaviour
 	public void GetMe()
 	{
 
-		BoxCollider cache = gameObject.GetComponent<BoxCollider>();
-		cache.enabled = false;
+		BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+		collider.enabled = false;
 
 		Destroy(gameObject);
 		InfinityObjectManager.Instance.removeGoodsByType(gameObject.name);

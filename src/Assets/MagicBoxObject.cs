@@ -28,16 +28,16 @@ public class MagicBoxObject : MonoBehaviour
 
         GameManager.Instance.currentBoxAmount++;
 
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
-        cache.enabled = false;
+        BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+        collider.enabled = false;
 
         if (detonator != null && magicBoxObject != null)
         {
             detonator.SetActive(true);
-            DestroyOnInvisible cache2 = magicBoxObject.GetComponent<DestroyOnInvisible>();
-            if (cache2 != null)
+            DestroyOnInvisible destroyOnInvisible = magicBoxObject.GetComponent<DestroyOnInvisible>();
+            if (destroyOnInvisible != null)
             {
-                cache2.freeze = true;
+                destroyOnInvisible.freeze = true;
             }
             Destroy(magicBoxObject);
             StartCoroutine(destroyBang());

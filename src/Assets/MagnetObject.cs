@@ -26,8 +26,8 @@ public class MagnetObject : MonoBehaviour
 	
 	public void GetMe()
 	{
-        BoxCollider cache = gameObject.GetComponent<BoxCollider>();
-        cache.enabled = false;
+        BoxCollider collider = gameObject.GetComponent<BoxCollider>();
+        collider.enabled = false;
 
         Destroy(gameObject);
     }

@@ -186,18 +186,18 @@ public class StoreItemRenderer : MonoBehaviour, IStoreItemRenderer
 			img.sprite = storeItem.icon;
 		}
 		
-		Sprite frStr = null;
+		Sprite frameSprite = null;
 		
 		if (storeItem.isSelected)
 		{
-			frStr = Resources.Load<Sprite>("store_renderer_frame_center_red");
+			frameSprite = Resources.Load<Sprite>("store_renderer_frame_center_red");
 		}
 		else
 		{
-			frStr = Resources.Load<Sprite>("store_renderer_frame_grey");
+			frameSprite = Resources.Load<Sprite>("store_renderer_frame_grey");
 		}
 		
-		frameItem.sprite = frStr;
+		frameItem.sprite = frameSprite;
 
 		
 

@@ -142,8 +142,8 @@ public class StoreUpgradeItemRenderer : MonoBehaviour, IStoreItemRenderer
 		amountLabel.text = "" + storeItem.amountInInventory;
 
 		if (storeItem.amountInInventory >= 5) {
-			Image imgRerender = this.rightBg.GetComponent<Image>();
-			imgRerender.sprite = Resources.Load<Sprite>("store_renderer_button_disabled");
+			Image rightBgImg = this.rightBg.GetComponent<Image>();
+			rightBgImg.sprite = Resources.Load<Sprite>("store_renderer_button_disabled");
 			this.buyButton.enabled = false;
 			
 			this.costPanel.SetActive(false);

@@ -111,9 +111,7 @@ public class PauseWindowController : MonoBehaviour, IGuiWindow
             }
 
             float progress = 0f;
-            DateTime winDay = GameManager.Instance.dayOfDailyBonusWin.Date;
-            DateTime now = DateTime.Now;
-            if (winDay == now.Date)
+            if (GameManager.Instance.dayOfDailyBonusWin.Date == DateTime.Now.Date)
             {
                 progress = 1f;
                 comeBackTitle.text = "come back in:";

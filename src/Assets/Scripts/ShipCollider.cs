@@ -52,21 +52,21 @@ public class ShipCollider : MonoBehaviour {
 			this.shakingCamera.transform.position +=  new Vector3 (x, y, z);
 			
 		}
-		var cm = GameManager.Instance;
+		var gameManager = GameManager.Instance;
 
-		if (cm.nitroCurrentTime > 0 && cm.nitroSpeed < GameManager.NITRO_MAX_SPEED) {
-			if(cm.nitroSpeed+0.3f >= GameManager.NITRO_MAX_SPEED)
+		if (gameManager.nitroCurrentTime > 0 && gameManager.nitroSpeed < GameManager.NITRO_MAX_SPEED) {
+			if(gameManager.nitroSpeed+0.3f >= GameManager.NITRO_MAX_SPEED)
 			{
-				cm.nitroSpeed = GameManager.NITRO_MAX_SPEED;
+				gameManager.nitroSpeed = GameManager.NITRO_MAX_SPEED;
 			}
 			else
 			{
-				cm.nitroSpeed+=0.3f;
+				gameManager.nitroSpeed+=0.3f;
 			}
-		} else if (cm.nitroCurrentTime <= 0 && cm.nitroSpeed > 0) {
-			cm.nitroSpeed -= 0.5f;
-			if(cm.nitroSpeed<0) {
-				cm.nitroSpeed = 0;
+		} else if (gameManager.nitroCurrentTime <= 0 && gameManager.nitroSpeed > 0) {
+			gameManager.nitroSpeed -= 0.5f;
+			if(gameManager.nitroSpeed<0) {
+				gameManager.nitroSpeed = 0;
 			}
 			}
 	}

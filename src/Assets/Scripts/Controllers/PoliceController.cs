@@ -153,28 +153,26 @@ public class PoliceController : MovementScript
                         List<int> variantsToGoAway = getGoAwayLine (adjoiningLines, railId);
                         if(variantsToGoAway.Count > 0)
                         {
-                            int[] tempArray = variantsToGoAway.ToArray();
-                            railsToShift = tempArray[Random.Range(0, tempArray.Length)]; 
+                            railsToShift = variantsToGoAway[Random.Range(0, variantsToGoAway.Count)]; 
                         }
                     }
                     else if(hit.collider.gameObject.layer == LayerMask.NameToLayer("Buldings") || hit.collider.gameObject.layer == LayerMask.NameToLayer("PoliceBuildings"))
                     {
                         Debug.ClearDeveloperConsole();
-                        string index = hit.collider.transform.parent.name;
+                        string buildingName = hit.collider.transform.parent.name;
                         PassabilityMatrix pm;
-                        if( InfinityObjectManager.Instance.passabilityMatrixList.TryGetValue(index, out pm) )
+                        if( InfinityObjectManager.Instance.passabilityMatrixList.TryGetValue(buildingName, out pm) )
                         {
                             int[] freeHoles = pm.toFreeHolesArrays();
                             int[] adjoiningLines = RailsManager.Instance.getAdjoiningLines(railId);    
-                            List<int> tempIntList = compareArrays(freeHoles, adjoiningLines);
-                            if( tempIntList.Count == 0 ) 
+                            List<int> freeAdjoiningLines = compareArrays(freeHoles, adjoiningLines);
+                            if( freeAdjoiningLines.Count == 0 ) 
                             { 
                                 railsToShift = getNearestToFreeLine(railId, freeHoles, adjoiningLines);
                             }
                             else
                             {
-                                int[] tempArray = tempIntList.ToArray();
-                                railsToShift = tempArray[Random.Range(0, tempArray.Length)];  
+                                railsToShift = freeAdjoiningLines[Random.Range(0, freeAdjoiningLines.Count)];  
                             }
                         }
                     }
@@ -191,8 +189,7 @@ public class PoliceController : MovementScript
                         List<int> variantsToGoAway = getGoAwayLine (adjoiningLines, railId); 
                         if(variantsToGoAway.Count > 0)
                         {
-                            int[] tempArray = variantsToGoAway.ToArray();
-                            railsToShift = tempArray[Random.Range(0, tempArray.Length)];    
+                            railsToShift = variantsToGoAway[Random.Range(0, variantsToGoAway.Count)];    
                             
                         }
                     }
@@ -275,11 +272,11 @@ public class PoliceController : MovementScript
          isIUnClollideble = false;
     }
     
-    private List<int> getGoAwayLine(int[] tempLines, int currentLine)
+    private List<int> getGoAwayLine(int[] adjoiningLines, int currentLine)
     {
         List<int> output = new List<int>();
         
-        foreach(int i in tempLines)
+        foreach(int i in adjoiningLines)
         {
             if(checkDirection(i, currentLine, "Player")) 
                 output.Add(i);
@@ -292,12 +289,11 @@ public class PoliceController : MovementScript
         int target = layerMask.value;
         if(ignoreLayer != string.Empty) target = layerMask.value ^ (1 << LayerMask.NameToLayer(ignoreLayer));
 
-        bool tempFlag = true;
+        bool isFree = true;
         RaycastHit hit;
-        Vector3 newCargoPosition = RailsManager.Instance.getCargoPosition(Vector3.zero, lineId);
-        Vector3 raycastStartPositionForward = newCargoPosition;
+        Vector3 raycastStartPositionForward = RailsManager.Instance.getCargoPosition(Vector3.zero, lineId);
         
-        if (Physics.Raycast (raycastStartPositionForward, Vector3.forward, out hit, 8f, target))  tempFlag = false;
+        if (Physics.Raycast (raycastStartPositionForward, Vector3.forward, out hit, 8f, target))  isFree = false;
         
         // Проверяем боковое направление
         string direction = RailsManager.Instance.getAdjoiningDirection(currentLine, lineId);
@@ -308,9 +304,9 @@ public class PoliceController : MovementScript
         else dir = Vector3.down;
         Vector3 raycastStartPosition = transform.position;
         
-        if (Physics.Raycast (raycastStartPosition, dir, out hit, 3f, target))  tempFlag = false;
+        if (Physics.Raycast (raycastStartPosition, dir, out hit, 3f, target))  isFree = false;
 
-        return tempFlag;
+        return isFree;
       
     }
     
@@ -394,9 +390,9 @@ public class PoliceController : MovementScript
         GameObject buldings = InfinityObjectManager.Instance.buildings;
         for(int i = 0; i < buldings.transform.childCount; i++) {
             if(counter > 2) break;
-            GameObject cbuilding = buldings.transform.GetChild(i).gameObject;
-            InfiniteObject ff = cbuilding.GetComponent<InfiniteObject>();
-            if( !ff.passability.isCentralHolesFree())
+            GameObject building = buldings.transform.GetChild(i).gameObject;
+            InfiniteObject infiniteObject = building.GetComponent<InfiniteObject>();
+            if( !infiniteObject.passability.isCentralHolesFree())
             {
                 return true;
             }

@@ -16,13 +16,13 @@ public class NitroObject : MonoBehaviour
             return;
         }
 
-        Vector3 temp = gameObject.transform.position;
+        Vector3 newLocal = gameObject.transform.position;
 
         // двигаем по Z
         float speed = GameManager.Instance.Speed;
-        temp.z -= speed * 0.02f;
+        newLocal.z -= speed * 0.02f;
 
-        InfinityObjectManager.Instance.positionOnEath(gameObject, temp.z, shift, false);       
+        InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift, false);       
     }
 
     public void GetMe()

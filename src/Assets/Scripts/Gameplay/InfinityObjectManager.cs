@@ -685,16 +685,16 @@ public class InfinityObjectManager : MonoBehaviour
 
     private float getAngle(float zPosition, float oldValue)
     {
-        float temp2 = Mathf.Acos(zPosition / radiusVertical);
-        float angle = temp2 * 180 / Mathf.PI;
+        float radians = Mathf.Acos(zPosition / radiusVertical);
+        float angle = radians * 180 / Mathf.PI;
         angle = 90 - angle;
         return angle;
     }
 
     private float getHorizontalAngle(float zPosition, float oldValue)
     {
-        float temp2 = Mathf.Acos(zPosition / radiusHorizontal);
-        float horizontal = temp2 * 180 / Mathf.PI;
+        float radians = Mathf.Acos(zPosition / radiusHorizontal);
+        float horizontal = radians * 180 / Mathf.PI;
         horizontal = 90 - horizontal;
         horizontal *= -1;
         return horizontal;

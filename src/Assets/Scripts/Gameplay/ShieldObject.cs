@@ -12,8 +12,8 @@ public class ShieldObject : MonoBehaviour
 
     void Start()
     {
-        float randy = Random.Range(0f, 200f);
-        transform.Rotate(new Vector3(0, randy, 0));
+        float random = Random.Range(0f, 200f);
+        transform.Rotate(new Vector3(0, random, 0));
     }
 
     void FixedUpdate()
@@ -25,13 +25,13 @@ public class ShieldObject : MonoBehaviour
 
         transform.Rotate(new Vector3(0, rotationSpeed, 0));
 
-        float temp = gameObject.transform.position.z;
+        float newLocalZ = gameObject.transform.position.z;
 
         // двигаем по Z
         float speed = GameManager.Instance.Speed;
-        temp -= speed * 0.02f;
+        newLocalZ -= speed * 0.02f;
 
-        InfinityObjectManager.Instance.positionOnEath(gameObject, temp, shift, false);
+        InfinityObjectManager.Instance.positionOnEath(gameObject, newLocalZ, shift, false);
     }
 
     public void GetMe()

@@ -82,12 +82,12 @@ public class StatisticsManager
 				continue;
 			}
 			
-			StatItemSerializable slsItem = new StatItemSerializable();
-			slsItem.itemType = item.type;
-			slsItem.subType = item.subType;
-			slsItem.currentValue = item.Value;
-			slsItem.level = GameManager.Instance.ScoreCoefficient;
-			items.Add(slsItem);
+			StatItemSerializable savedItem = new StatItemSerializable();
+			savedItem.itemType = item.type;
+			savedItem.subType = item.subType;
+			savedItem.currentValue = item.Value;
+			savedItem.level = GameManager.Instance.ScoreCoefficient;
+			items.Add(savedItem);
 		}
 		data.items = items.ToArray();
 		writeData(file, data);

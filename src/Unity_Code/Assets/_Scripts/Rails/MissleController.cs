@@ -38,22 +38,22 @@ public class MissleCollider : MonoBehaviour
 		if (detonator != null &&  cargoObject != null)
 		{
 			detonator.SetActive(true);
-			DestroyOnInvisible dot = cargoObject.GetComponent<DestroyOnInvisible>();
-			if(dot != null) {
-				dot.freeze = true;
+			DestroyOnInvisible destroyOnInvisible = cargoObject.GetComponent<DestroyOnInvisible>();
+			if(destroyOnInvisible != null) {
+				destroyOnInvisible.freeze = true;
 			}
 			Destroy(cargoObject);
 			StartCoroutine(destroyBang());
-			MoveCargoBackward mcb = GetComponent<MoveCargoBackward>();
-			mcb.CorrectSpeed();		
+			MoveCargoBackward cargoMover = GetComponent<MoveCargoBackward>();
+			cargoMover.CorrectSpeed();		
 		} 
 		else 
 		{
 			Destroy(gameObject);
 		}
 		
-		MoveCargoBackward mcbb = GetComponent<MoveCargoBackward>();
-		StatisticsManager.Instance.includeAction("blow_cargo", mcbb.cargoType, 1);
+		MoveCargoBackward moveCargoBackward = GetComponent<MoveCargoBackward>();
+		StatisticsManager.Instance.includeAction("blow_cargo", moveCargoBackward.cargoType, 1);
 	}
 	
 	IEnumerator destroyBang()

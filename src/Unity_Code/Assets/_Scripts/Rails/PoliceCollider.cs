@@ -32,10 +32,10 @@ public class PoliceCollider : MonoBehaviour {
 		
 		Vector3 fwd = transform.TransformDirection(Vector3.forward);
 		RaycastHit hit;
-		Vector3 bgpoliceposition = transform.position;
-		bgpoliceposition.z-=1f;
+		Vector3 raycastStartPosition = transform.position;
+		raycastStartPosition.z-=1f;
 		int layerMask = LayerMask.GetMask(new string[]{"Buldings", "Cargo"});
-        if (Physics.Raycast(bgpoliceposition, fwd, out hit, 2, layerMask))	
+        if (Physics.Raycast(raycastStartPosition, fwd, out hit, 2, layerMask))	
 		{
 			isOnCollide = true;
 		} 
