@@ -22,7 +22,7 @@ public class KeyScript : MonoBehaviour
 		
 		    float deltaSpeed = GameManager.Instance.Speed;
 		
-		    newLocal.z -= deltaSpeed * 0.02f;
+		    newLocal.z -= deltaSpeed * Time.fixedDeltaTime;
 
      	InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift);
 

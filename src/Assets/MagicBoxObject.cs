@@ -18,7 +18,7 @@ public class MagicBoxObject : MonoBehaviour
         float newLocalZ = gameObject.transform.position.z;
         float deltaSpeed = GameManager.Instance.Speed;
 		
-		newLocalZ = newLocalZ - deltaSpeed * 0.02f;
+		newLocalZ = newLocalZ - deltaSpeed * Time.fixedDeltaTime;
 		
 		InfinityObjectManager.Instance.positionOnEath(gameObject, newLocalZ, shift);
     }

@@ -18,7 +18,7 @@ public class MagnetObject : MonoBehaviour
 
 		float deltaSpeed = GameManager.Instance.Speed;
 
-		newLocal.z -= deltaSpeed * 0.02f;
+		newLocal.z -= deltaSpeed * Time.fixedDeltaTime;
 
         InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift);
 		

@@ -55,7 +55,7 @@ public class CameraScript : MonoBehaviour {
 			horizontalTarget = newPos.x;
 			verticalTarget = newPos.y;
 
-			returnTime += GameManager.Instance.Speed * 0.02f;
+			returnTime += GameManager.Instance.Speed * Time.fixedDeltaTime;
 			if (returnTime >= 15)
 			{
 				moveFromHole = true;

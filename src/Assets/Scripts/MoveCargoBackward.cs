@@ -27,7 +27,7 @@ public class MoveCargoBackward : MonoBehaviour
 			return;
 		}
 
-		float z = transform.position.z - Speed * 0.02f;
+		float z = transform.position.z - Speed * Time.fixedDeltaTime;
 		InfinityObjectManager.Instance.positionOnEath(gameObject, z, shift);
 	}
 

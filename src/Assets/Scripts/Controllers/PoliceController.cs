@@ -252,7 +252,7 @@ public class PoliceController : MovementScript
         }
         else
         {
-            timeForLastRaycastDelay += 0.02f;
+            timeForLastRaycastDelay += Time.fixedDeltaTime;
         }
     }
     

@@ -16,7 +16,7 @@ public class InfiniteObject : MonoBehaviour
     {
         if (GameManager.Instance.IsPlaying)
         {
-            InfinityObjectManager.Instance.positionOnEath(gameObject, transform.position.z - GameManager.Instance.Speed * 0.02f, shift);
+            InfinityObjectManager.Instance.positionOnEath(gameObject, transform.position.z - GameManager.Instance.Speed * Time.fixedDeltaTime, shift);
         }
     }
 

@@ -20,7 +20,7 @@ public class NitroObject : MonoBehaviour
 
         // двигаем по Z
         float speed = GameManager.Instance.Speed;
-        newLocal.z -= speed * 0.02f;
+        newLocal.z -= speed * Time.fixedDeltaTime;
 
         InfinityObjectManager.Instance.positionOnEath(gameObject, newLocal.z, shift, false);       
     }

@@ -29,7 +29,7 @@ public class ShieldObject : MonoBehaviour
 
         // двигаем по Z
         float speed = GameManager.Instance.Speed;
-        newLocalZ -= speed * 0.02f;
+        newLocalZ -= speed * Time.fixedDeltaTime;
 
         InfinityObjectManager.Instance.positionOnEath(gameObject, newLocalZ, shift, false);
     }

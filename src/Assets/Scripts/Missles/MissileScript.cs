@@ -14,7 +14,7 @@ public class MissileScript : MonoBehaviour {
 			return;
 		}
 
-		float z = transform.position.z + speed * 0.02f;
+		float z = transform.position.z + speed * Time.fixedDeltaTime;
 		if (z > InfinityObjectManager.Instance.radiusVertical) {
 			Destroy(gameObject);
 			return;
