@@ -64,18 +64,18 @@ public class CameraScript : MonoBehaviour {
 			}
 		}
 
-		float cameraDeltaX = transform.position.x;
-		float dX = (horizontalTarget - cameraDeltaX) * Time.fixedDeltaTime * 4;
-		if (cameraDeltaX + dX >= -RailsManager.Instance.maxHorizontalDelta && cameraDeltaX + dX <= RailsManager.Instance.maxHorizontalDelta)
+		float cameraX = transform.position.x;
+		float dX = (horizontalTarget - cameraX) * Time.fixedDeltaTime * 4;
+		if (cameraX + dX >= -RailsManager.Instance.maxHorizontalDelta && cameraX + dX <= RailsManager.Instance.maxHorizontalDelta)
 		{
-			transform.position = new Vector3(cameraDeltaX + dX, transform.position.y, transform.position.z);
+			transform.position = new Vector3(cameraX + dX, transform.position.y, transform.position.z);
 		}
 
-		float cameraDeltaY = transform.position.y;
-		float dY = (verticalTarget - cameraDeltaY) * Time.fixedDeltaTime * 4;
-		if (cameraDeltaY + dY <= defaultPosition.y + 0.6f && cameraDeltaY + dY >= defaultPosition.y)
+		float cameraY = transform.position.y;
+		float dY = (verticalTarget - cameraY) * Time.fixedDeltaTime * 4;
+		if (cameraY + dY <= defaultPosition.y + 0.6f && cameraY + dY >= defaultPosition.y)
 		{
-			transform.position = new Vector3(transform.position.x, cameraDeltaY + dY, transform.position.z);
+			transform.position = new Vector3(transform.position.x, cameraY + dY, transform.position.z);
 		}
 	}
 

@@ -64,16 +64,16 @@ public class CargoSpawner : MonoBehaviour {
 
 		float shipSecondsToCargo = (transform.position.z - shipZ) / car.Speed;
 		
-		float timeSet = shipSecondsToCargo + Time.time;
+		float arrivalTime = shipSecondsToCargo + Time.time;
 			
-		if (timeSet <= lastCargoArrivalTime + 0.2f) 
+		if (arrivalTime <= lastCargoArrivalTime + 0.2f) 
 		{
 			Invoke("SpawnCargo", Random.Range(minSpawnTime, maxSpawnTime));
 			return;
 		}
 
 		float posCargoZ = transform.position.z;
-		float distanceToLastObj = 0;
+		float secondsToLastObj = 0;
 				
 		foreach (Transform building in buildings.transform) 
 		{
@@ -85,11 +85,11 @@ public class CargoSpawner : MonoBehaviour {
 				float secondsToBegin = distanceStart / GameManager.Instance.Speed;
 				float secondsToEnd = distanceEnd / GameManager.Instance.Speed;
 	            
-	            if (distanceToLastObj == 0) {
-	                distanceToLastObj = secondsToBegin;
+	            if (secondsToLastObj == 0) {
+	                secondsToLastObj = secondsToBegin;
 	            }
             
-	            if (distanceToLastObj - 0.25f < shipSecondsToCargo && secondsToEnd + 0.25f > shipSecondsToCargo) {    
+	            if (secondsToLastObj - 0.25f < shipSecondsToCargo && secondsToEnd + 0.25f > shipSecondsToCargo) {    
 	                // cargo intersect with obj
 	                if (obj.passability.FreeHolesCount == 1) 
 	                {
@@ -115,9 +115,9 @@ public class CargoSpawner : MonoBehaviour {
 	                        }
 	                        
 	                        shipSecondsToCargo = (posCargoZ - shipZ) / car.Speed;
-                            timeSet = shipSecondsToCargo + Time.time;
+                            arrivalTime = shipSecondsToCargo + Time.time;
                             
-                            if (timeSet <= (lastCargoArrivalTime + 0.3f))
+                            if (arrivalTime <= (lastCargoArrivalTime + 0.3f))
 						    {
 						    	Invoke("SpawnCargo", Random.Range(minSpawnTime, maxSpawnTime));
 						    	return;
@@ -134,7 +134,7 @@ public class CargoSpawner : MonoBehaviour {
 	            }
 
 		    	lastCargoArrivalTime = shipSecondsToCargo + Time.time;
-				distanceToLastObj = secondsToEnd;
+				secondsToLastObj = secondsToEnd;
 		}
 
 		int asgnLine = currentMatrix.getRandomFreePosition ();

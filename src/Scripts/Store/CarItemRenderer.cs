@@ -28,9 +28,9 @@ public class CarItemRenderer : MonoBehaviour
 
     void Update()
     {
-        Vector3 height = (base.transform as RectTransform).sizeDelta;
+        Vector2 size = (transform as RectTransform).sizeDelta;
 
-        label.fontSize = (int) (height.x * 0.07f);
-        buyLabel.fontSize = (int) (height.x * 0.07f);
+        label.fontSize = (int) (size.x * 0.07f);
+        buyLabel.fontSize = (int) (size.x * 0.07f);
     }
 }

@@ -8,9 +8,9 @@ public class RailsManager : MonoBehaviour {
     public float maxVerticalDelta = 12f;
     public float verticalOfset = 8f;
 
-    private int[] line1 = new int[] { 0, 1, 2 };
-    private int[] line2 = new int[] { 3, 4, 5 };
-    private int[] line3 = new int[] { 6, 7, 8 };
+    private int[] row1 = new int[] { 0, 1, 2 };
+    private int[] row2 = new int[] { 3, 4, 5 };
+    private int[] row3 = new int[] { 6, 7, 8 };
 
     private static System.Collections.Generic.Dictionary<string, int> hl;
     private static System.Collections.Generic.Dictionary<string, int> hm;
@@ -197,7 +197,7 @@ public class RailsManager : MonoBehaviour {
     
     private int getRowPosition(int line)
     {
-        foreach(int i in line1)
+        foreach(int i in row1)
         {
             if(i == line)
             {
@@ -205,7 +205,7 @@ public class RailsManager : MonoBehaviour {
             }
         }
         
-        foreach(int i in line2)
+        foreach(int i in row2)
         {
             if(i == line)
             {
@@ -213,7 +213,7 @@ public class RailsManager : MonoBehaviour {
             }
         }
         
-        foreach(int i in line3)
+        foreach(int i in row3)
         {
             if(i == line)
             {

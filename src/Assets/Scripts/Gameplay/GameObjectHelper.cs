@@ -11,18 +11,18 @@ public class GameObjectHelper
             mesh.enabled = value;
         }
 
-        foreach (Transform building in tr)
+        foreach (Transform child in tr)
         {
-            mesh = building.GetComponent<MeshRenderer>();
+            mesh = child.GetComponent<MeshRenderer>();
 
             if (mesh)
             {
                 mesh.enabled = value;
             }
 
-            if (building.childCount > 0)
+            if (child.childCount > 0)
             {
-                recursiveVisible(building, value);
+                recursiveVisible(child, value);
             }
         }
     }

@@ -31,9 +31,9 @@ public class StatisticsManager
 		
 		var fileText = (TextAsset)Resources.Load("statItems");
         var stream = new MemoryStream(fileText.bytes);
-        var storeData = XDocument.Load(stream);
+        var document = XDocument.Load(stream);
 		
-		statistics = (from el in storeData.Root.Element("statItems").Elements("item")
+		statistics = (from el in document.Root.Element("statItems").Elements("item")
 							select new StatItem(){
 								type = (string)el.Attribute("type"),
 								subType = (string)el.Attribute("subtype"),
