@@ -75,14 +75,14 @@ public class ShipCollider : MonoBehaviour {
 	{
 		this.damangeSteam.SetActive(false);
 		TaxiController.Instance.ship.SetActive(false);
-		this.shipInstance.shildAnimated.SetActive(false);;
+		this.shipInstance.shildAnimated.SetActive(false);
 	}
 
 	public void show()
 	{
 		TaxiController.Instance.ship.SetActive(true);
 		if(GameManager.Instance.shieldCurrentTime>0) {
-			this.shipInstance.shildAnimated.SetActive(true);;
+			this.shipInstance.shildAnimated.SetActive(true);
 		}
 		
 		if( this.IsIBurning) {
@@ -155,7 +155,7 @@ public class ShipCollider : MonoBehaviour {
 		if (colliderName.Contains ("Shield")) {
 			ShieldObject shieldObject = collider.GetComponent<ShieldObject> ();
 			shieldObject.GetMe();
-			this.shipInstance.shildAnimated.SetActive(true);;
+			this.shipInstance.shildAnimated.SetActive(true);
 			this.shieldEnabled = true;
 
 			if (GameManager.Instance.shieldCurrentTime == 0) {
